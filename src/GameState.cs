@@ -1,0 +1,11 @@
+namespace ThirtySevenDaysToDie
+{
+    /// <summary>
+    /// Whether gameplay is running or paused.
+    /// </summary>
+    public enum GameState
+    {
+        GameRunning,
+        GamePaused
+    }
+}
