@@ -25,6 +25,7 @@ namespace ThirtySevenDaysToDie
     {
       this.exception = exception;
       graphics = new GraphicsDeviceManager(this);
+      Components.Add(new VirtualPad(this));
       Content.RootDirectory = "Content";
 
       // 853x480 is roughly 16:9 at a height of 480.

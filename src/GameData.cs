@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using ThirtySevenDaysToDie.Levels;
-using ThirtySevenDaysToDie.Mazes;
 using ThirtySevenDaysToDie.UI;
 using ThirtySevenDaysToDie.Resources;
 using ThirtySevenDaysToDie.Menus;
@@ -100,7 +99,7 @@ namespace ThirtySevenDaysToDie
         public static void Draw(SpriteBatch batch)
         {
             // Split mode draws the level twice, once per player camera.
-            if (Camera.Camera2D.CameraMode == Camera.CameraMode.SHARED)
+            if (Camera.Camera2D.CameraMode == Camera.CameraMode.SingleScreen)
                 LEVEL.Draw(batch, (int) Camera.Camera2D.Camera.SHARED);
             else
             {

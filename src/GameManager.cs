@@ -7,20 +7,17 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using System.Threading;
 
-using ThirtySevenDaysToDie.Aspects;
 using ThirtySevenDaysToDie.Camera;
 using ThirtySevenDaysToDie.GamePlay;
 using ThirtySevenDaysToDie.Levels;
 using ThirtySevenDaysToDie.Menus;
 using ThirtySevenDaysToDie.Objects;
-using ThirtySevenDaysToDie.Particles;
 using ThirtySevenDaysToDie.Resources;
-using ThirtySevenDaysToDie.Sprites;
 using ThirtySevenDaysToDie.UI;
-using ThirtySevenDaysToDie.XML;
 using ThirtySevenDaysToDie.Storyline;
 
 using XNATweener;
+using MessageBox = ThirtySevenDaysToDie.Menus.MessageBox;
 
 namespace ThirtySevenDaysToDie
 {
@@ -183,7 +180,7 @@ namespace ThirtySevenDaysToDie
                         // The same index as cPick, chosen by StoryChoice % sl.
                         AnimComicsPlayer.Play(LevelsResource.getInstance.DATA[lvlID].ComicEnd[GlobalData.PlayerManager.PlayerData.StoryChoice % sl]);
                         // check if choice should be made
-                        if (MenuManager.NewGameType == NewGameType.NewGame && mInfo.IsStoryBranch)
+                        if (MenuManager.NewGameType == NewGameType.STORY && mInfo.IsStoryBranch)
                         {
                             cToDo_ = ComicToDO.Choice;
                             LevelState = LevelState.Choice;
@@ -354,7 +351,7 @@ namespace ThirtySevenDaysToDie
                 // load last player
                 GlobalData.PlayerManager.Load(GlobalData.PlayerManager.PlayerData.Name.ToArray(), false);
                 // remove a try
-                if (difficulty_ == Difficulty.Normal && MenuManager.NewGameType == NewGameType.NewGame)
+                if (difficulty_ == Difficulty.Normal && MenuManager.NewGameType == NewGameType.STORY)
                 {
                     GlobalData.PlayerManager.PlayerData.Continues--;
                     if (GlobalData.PlayerManager.PlayerData.Continues == 1)
@@ -381,11 +378,11 @@ namespace ThirtySevenDaysToDie
                 // In multiplayer the score is saved only when the second player is not "Guest".
                 // Both gamertags are then shortened to 12 characters each to build the joined
                 // name.
-                if(GlobalData.GameType == GameType.Singleplayer || GlobalData.PlayerManager.PlayerData.Name[1] != "Guest")
+                if(GlobalData.GameType == GameType.Single || GlobalData.PlayerManager.PlayerData.Name[1] != "Guest")
                     if (!Guide.IsTrialMode)
                 {
                     string lvl;
-                    if (MenuManager.NewGameType == NewGameType.NewGame)
+                    if (MenuManager.NewGameType == NewGameType.STORY)
                         lvl = MenuManager.NewGameType + " " + difficulty_;
                     else
                         lvl = "" + MenuManager.NewGameType;
@@ -520,7 +517,7 @@ namespace ThirtySevenDaysToDie
                         // Lose menu on a background thread, because that thread sleeps during the
                         // fade. Otherwise the run resumes from the checkpoint, or starts a new
                         // sequence if no save can be loaded.
-                        if ((GlobalData.PlayerManager.PlayerData.Continues <= 0) || (MenuManager.NewGameType != NewGameType.NewGame))
+                        if ((GlobalData.PlayerManager.PlayerData.Continues <= 0) || (MenuManager.NewGameType != NewGameType.STORY))
                         {
                             LevelState = LevelState.Loading;
                             GameState = GameState.GamePaused;

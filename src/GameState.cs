@@ -6,6 +6,7 @@ namespace ThirtySevenDaysToDie
     public enum GameState
     {
         GameRunning,
-        GamePaused
+        GamePaused,
+        GameNone
     }
 }

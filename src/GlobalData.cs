@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using ThirtySevenDaysToDie.Camera;
 using ThirtySevenDaysToDie.Menus;
-using ThirtySevenDaysToDie.Network;
 using ThirtySevenDaysToDie.GamePlay;
 using ThirtySevenDaysToDie.Storyline;
 using ThirtySevenDaysToDie.Graphics;

@@ -1472,7 +1472,7 @@ namespace ThirtySevenDaysToDie
         }
 
         //threshold is compared against alpha of both pixels
-        public static bool IntersectPixels(Matrix transformA, int widthA, int heightA, Color[] dataA, Matrix transformB, int widthB, int heightB, Color[] dataB, int threshold)
+        public static bool IntersectPixels(Matrix transformA, int widthA, int heightA, Color[] dataA, Matrix transformB, int widthB, int heightB, Color[] dataB, int threshold = 1)
         {
             // Matrix to transform points in objA space to objB space
             Matrix toB = transformA * Matrix.Invert(transformB);

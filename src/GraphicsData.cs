@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using ThirtySevenDaysToDie.Resources;
-using ThirtySevenDaysToDie.Collections;
 using ThirtySevenDaysToDie.UI;
 using ThirtySevenDaysToDie.GamePlay;
 using ThirtySevenDaysToDie.Menus;

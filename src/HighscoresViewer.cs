@@ -12,6 +12,7 @@ using Highscores2;
 using ThirtySevenDaysToDie.Menus;
 using ThirtySevenDaysToDie.Resources;
 using ThirtySevenDaysToDie.UI;
+using MessageBox = ThirtySevenDaysToDie.Menus.MessageBox;
 
 namespace ThirtySevenDaysToDie
 {
@@ -81,7 +82,7 @@ namespace ThirtySevenDaysToDie
             // does nothing while it is visible.
             if (!Storage.Instance.HasLoaded)
             {
-                MessageBox.Show("A storage device is not selected.", MessageBoxType.OK);
+                MessageBox.Show("A storage device is not selected.", 2);
                 MessageBox.AddOption(new MessageBoxOption()
                 {
                     Text = "OK",

@@ -6,6 +6,7 @@ using Highscores2;
 using ThirtySevenDaysToDie.Resources;
 using ThirtySevenDaysToDie.Menus;
 using ThirtySevenDaysToDie.UI;
+using MessageBox = ThirtySevenDaysToDie.Menus.MessageBox;
 
 namespace ThirtySevenDaysToDie
 {
@@ -298,7 +299,7 @@ namespace ThirtySevenDaysToDie
                     // The Statistic line appears for story modes only; survivor scores leave it
                     // out.
                     MessageBox.Show("Name:  " + data_[selectedItem_].Gamertag + "\nScore:  " + data_[selectedItem_].Score.ToString("#,0") + "\nDate/Time:  " + data_[selectedItem_].Date +
-                        "\n" + (data_[selectedItem_].Gametype == "SURVIVOR1" || data_[selectedItem_].Gametype == "SURVIVOR2" ? "" : "Highest Arena Played:  " + data_[selectedItem_].Statistic), MessageBoxType.OK);
+                        "\n" + (data_[selectedItem_].Gametype == "SURVIVOR1" || data_[selectedItem_].Gametype == "SURVIVOR2" ? "" : "Highest Arena Played:  " + data_[selectedItem_].Statistic), 2);
                     MessageBox.AddOption(new MessageBoxOption()
                     {
                         Text = "Close",

@@ -1,5 +1,4 @@
 using ThirtySevenDaysToDie;
-using ThirtySevenDaysToDie.Utilities;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 

@@ -12,6 +12,7 @@ using ThirtySevenDaysToDie.Menus;
 using ThirtySevenDaysToDie.Camera;
 using ThirtySevenDaysToDie.Storyline;
 using ThirtySevenDaysToDie.UI;
+using MessageBox = ThirtySevenDaysToDie.Menus.MessageBox;
 
 
 namespace ThirtySevenDaysToDie {
@@ -21,6 +22,7 @@ namespace ThirtySevenDaysToDie {
 
 		public ThirtySevenDaysToDie() {
 			graphics = new GraphicsDeviceManager(this);
+			Components.Add(new VirtualPad(this));
 
 			graphics.PreparingDeviceSettings += GraphicsDeviceManager_PreparingDeviceSettings;
 			// Content is looked up across shared, HiDef and Reach folders, matching the profile
@@ -258,7 +260,7 @@ namespace ThirtySevenDaysToDie {
 					// Gameplay is not drawn while the end or choice comic is pending.
 					if (GlobalData.GameManager.cToDo_ != GameManager.ComicToDO.End
 						&& GlobalData.GameManager.cToDo_ != GameManager.ComicToDO.Choice) {
-						if (Camera2D.CameraMode == CameraMode.Moving)
+						if (Camera2D.CameraMode == CameraMode.SingleScreen)
 							GlobalData.Camera[2].Update(GlobalData.Input[0]);
 						else {
 							GlobalData.Camera[0].Update(GlobalData.Input[0]);
@@ -283,7 +285,7 @@ namespace ThirtySevenDaysToDie {
 
 
 			// Fader and message box are drawn last so they overlay every state.
-			if (Fader.Fade != Fader.FadeState.Uninicialized) {
+			if (Fader.Fade != Fader.FadeType.clear) {
 				Fader.Draw(spriteBatch);
 			}
 

@@ -5,8 +5,6 @@ using ThirtySevenDaysToDie.GamePlay;
 using ThirtySevenDaysToDie.Objects;
 using ThirtySevenDaysToDie.Objects.Components;
 using ThirtySevenDaysToDie.Resources;
-using ThirtySevenDaysToDie.Sprites;
-using ThirtySevenDaysToDie.Utilities;
 
 namespace ThirtySevenDaysToDie.AI
 {

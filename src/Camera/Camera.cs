@@ -5,13 +5,6 @@ using Microsoft.Xna.Framework.Input;
 
 namespace ThirtySevenDaysToDie.Camera
 {
-    public enum LogicalGamerIndex
-    {
-        Logical1,
-        Logical2,
-        Logical3,
-        Logical4
-    }
     /// <summary>
     /// LogicalGamer is a simple static class that can be used to return 
     /// a logical PlayerIndex that is remappable by the developer.
@@ -35,7 +28,7 @@ namespace ThirtySevenDaysToDie.Camera
 
         public static int GetLogicIndex(PlayerIndex index)
         {
-            for (int i = 0; i < ThirtySevenDaysToDie.Camera.LogicalGamer.playerIndices.Length; i++)
+            for (int i = 0; i < global::ThirtySevenDaysToDie.Camera.LogicalGamer.playerIndices.Length; i++)
             {
                 if (playerIndices[i] == index)
                 {

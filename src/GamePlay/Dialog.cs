@@ -979,7 +979,7 @@ namespace ThirtySevenDaysToDie.GamePlay
                 id_ = id;
                 // The text is wrapped 40 px narrower than the panel, to match the 20 px inner
                 // border on each side.
-                text_ = GlobalFunctions.WrapText(FontsResource.DialogFont, text, panelRec_.Width - 40, out numOfLines_);
+                text_ = GlobalFunctions.WrapText(FontsResource.DialogFont, text, panelRec_.Width - 40, ref numOfLines_);
                 textSize_ = FontsResource.DialogFont.MeasureString(text_);
  
             }

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using ThirtySevenDaysToDie.Objects.Enemies;
 using ThirtySevenDaysToDie.Resources;
-using ThirtySevenDaysToDie.Screens;
 
 namespace ThirtySevenDaysToDie.GamePlay
 {

@@ -4,9 +4,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
-using ThirtySevenDaysToDie.Tiles;
 using ThirtySevenDaysToDie.Objects;
-using ThirtySevenDaysToDie.Script;
 using ThirtySevenDaysToDie.Objects.Components;
 using ThirtySevenDaysToDie.Camera;
 

@@ -1,7 +1,6 @@
 #region Using Statements
 using System;
 using Microsoft.Xna.Framework;
-using ThirtySevenDaysToDie.Managers;
 using ThirtySevenDaysToDie.Objects;
 using ThirtySevenDaysToDie.Resources;
 using ThirtySevenDaysToDie.Objects.Player_Object;
@@ -291,7 +290,7 @@ namespace ThirtySevenDaysToDie.Levels
             // level. In other multiplayer modes the level is lost only when the combined lives
             // reach zero.
             if ((GlobalData.GameType == GameType.Multiplayer && GlobalData.MultiplayerMode == MultiplayerMode.ColorLock)
-                || GlobalData.GameType == GameType.Singleplayer)
+                || GlobalData.GameType == GameType.Single)
             {
                 OnLose(null);
             }
@@ -725,7 +724,7 @@ namespace ThirtySevenDaysToDie.Levels
                                     players[id].OnChangeColor += new Player.ChangeColorHandler(Player_OnChangeColor);
                                     players[id].OnExplode += new Player.BombExpHandler(Player_OnExplode);
 
-                                    if (GlobalData.GameType == GameType.Singleplayer)
+                                    if (GlobalData.GameType == GameType.Single)
                                     {
                                         GlobalData.Camera[2].TrackingBody = players[0];
                                     }
@@ -744,31 +743,31 @@ namespace ThirtySevenDaysToDie.Levels
                                 }
                                 break;
                             case "BRAIN":
-                                TankChick c = GlobalFunctions.Read_TankChick(ti, name);
+                                GlobalFunctions.Read_TankChick(ti, name);
                                 break;
                             case "EYE":
-                                Eye e = GlobalFunctions.Read_Eye(ti, name);
+                                GlobalFunctions.Read_Eye(ti, name);
                                 break;
                             case "EEYE":
-                                EliteEye eye = GlobalFunctions.Read_EEye(ti, name);
+                                GlobalFunctions.Read_EEye(ti, name);
                                 break;
                             case "REPA":
-                                Carrier cc = GlobalFunctions.Read_Carrier(ti, name);
+                                GlobalFunctions.Read_Carrier(ti, name);
                                 break;
                             case "ZOOMER":
-                                Zoomer z = GlobalFunctions.Read_Zoomer(ti, name);
+                                GlobalFunctions.Read_Zoomer(ti, name);
                                 break;
                             case "BLADE":
-                                Blade b = GlobalFunctions.Read_Blade(ti, name);
+                                GlobalFunctions.Read_Blade(ti, name);
                                 break;
                             case "UFO":
-                                UFO u = GlobalFunctions.Read_UFO(ti, name);
+                                GlobalFunctions.Read_UFO(ti, name);
                                 break;
                             case "PINCHER":
-                                Pincher p = GlobalFunctions.Read_Pincher(ti, name);
+                                GlobalFunctions.Read_Pincher(ti, name);
                                 break;
                             case "ELITE":
-                                Elite ee = GlobalFunctions.Read_Elite(ti, name);
+                                GlobalFunctions.Read_Elite(ti, name);
                                 break;
                             case "GATE":
                                 Gate g = GlobalFunctions.Read_Gate(ti, name);

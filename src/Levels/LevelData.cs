@@ -20,7 +20,6 @@ using ThirtySevenDaysToDie.Objects.Bosses.SpiderBoss;
 using ThirtySevenDaysToDie.Objects.Bosses.Mothership;
 using ThirtySevenDaysToDie.Resources;
 using ThirtySevenDaysToDie.Objects.Particles;
-using ThirtySevenDaysToDie.Objects.ComponentSystem;
 
 namespace ThirtySevenDaysToDie.Levels
 {

@@ -16,5 +16,6 @@ namespace ThirtySevenDaysToDie.Levels
         Choice,
         ChoiceMade,
         ToStart,
+        LevelNone,
     }
 }

@@ -5,8 +5,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
 
 using ThirtySevenDaysToDie.Resources;
-using ThirtySevenDaysToDie.Utilities;
-using ThirtySevenDaysToDie.Controller;
 using ThirtySevenDaysToDie.UI;
 
 using Highscores2;

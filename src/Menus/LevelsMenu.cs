@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 
 using ThirtySevenDaysToDie.UI;
 using ThirtySevenDaysToDie.Objects;
-using ThirtySevenDaysToDie.Utilities;
 
 namespace ThirtySevenDaysToDie.Menus
 {
@@ -24,7 +23,7 @@ namespace ThirtySevenDaysToDie.Menus
         {
             title_ = "Load";
 
-            DirectoryInfo dInfo = new DirectoryInfo("Common_Content\\Levels");
+            DirectoryInfo dInfo = new DirectoryInfo("Common_Content/Levels");
             // Each file becomes one option, so a non-level file in the folder would also be
             // listed.
             levels_ = dInfo.GetFiles();

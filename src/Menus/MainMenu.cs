@@ -6,10 +6,7 @@ using Microsoft.Xna.Framework.Graphics;
 using ThirtySevenDaysToDie.Menus;
 using ThirtySevenDaysToDie.UI;
 using ThirtySevenDaysToDie.Resources;
-using ThirtySevenDaysToDie.Scenes;
 using Microsoft.Xna.Framework.GamerServices;
-using ThirtySevenDaysToDie.States;
-using ThirtySevenDaysToDie.Interface;
 using Microsoft.Xna.Framework.Input;
 
 
@@ -211,7 +208,7 @@ namespace ThirtySevenDaysToDie.Menus
                 batch.Draw(image_, rImage_, Color.White);
 
                 batch.Draw(UIData.B_BUTTON,rButton_,Color.White);
-                batch.DrawString(ThirtySevenDaysToDie.Resources.FontsResource.MenuFontLarge, txt1_, txt1Pos_, Color.White);
+                batch.DrawString(global::ThirtySevenDaysToDie.Resources.FontsResource.MenuFontLarge, txt1_, txt1Pos_, Color.White);
                 batch.End();
             }
 

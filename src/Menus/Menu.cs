@@ -172,7 +172,7 @@ namespace ThirtySevenDaysToDie.Menus
 					batch.DrawString(FontsResource.MenuFontLarge, selectedItem, selItemPos, Color.White, 0.0f, size / 2, SELECTED_SIZE, SpriteEffects.None, 0.5f);
 					break;
 				default:
-					if (GlobalData.GameType == GameType.SinglePlayer)
+					if (GlobalData.GameType == GameType.Single)
 					{
 						size = FontsResource.MenuFontSmall.MeasureString(UIData.MAINPLAYERNAMES[0]);
 						batch.Draw(UIData.MENU_P1ICO, new Rectangle((int)(UIData.MAINPLAYERNAMEPOSITION.X - 20.0f), (int)(UIData.MAINPLAYERNAMEPOSITION.Y), 26, 26), null, Color.LightBlue, 0f, new Vector2(UIData.MENU_P1ICO.Width / 2, UIData.MENU_P1ICO.Height / 2), SpriteEffects.None, 0f);
@@ -213,19 +213,19 @@ namespace ThirtySevenDaysToDie.Menus
 					{
 						if (i != selectedItem_)
 						{
-							batch.Draw(UIData.MENU_BAR, new Vector2(UIData.ITEMSPOSITION.X - 25, UIData.ITEMSPOSITION.Y + (i - minimumOption_) * UIData.LINESPACING - 20), (menuOptions_.ElementAt(i).Value.MState == OptionState.Usable ? Color.White : Color.Gray));
+							batch.Draw(UIData.MENU_BAR, new Vector2(UIData.ITEMSPOSITION.X - 25, UIData.ITEMSPOSITION.Y + (i - minimumOption_) * UIData.LINESPACING - 20), (menuOptions_.ElementAt(i).Value.MState == MenuOptionState.Normal ? Color.White : Color.Gray));
 							selectedItem = menuOptions_.Keys.ElementAt(i);
 							// For these settings the current value in Args[1] is appended to the
 							// label, so the row shows the setting and its value.
 							if (menuOptions_[selectedItem].Args[0] == "MUSIC_VOLUME" || menuOptions_[selectedItem].Args[0] == "SOUND_VOLUME" || menuOptions_[selectedItem].Args[0] == "SAFE_AREA_X" || menuOptions_[selectedItem].Args[0] == "SAFE_AREA_Y")
 								selectedItem += menuOptions_[selectedItem].Args[1];
 							size = FontsResource.MenuFontLarge.MeasureString(selectedItem);
-							batch.DrawString(FontsResource.MenuFontLarge, selectedItem, new Vector2(UIData.ITEMSPOSITION.X, UIData.ITEMSPOSITION.Y + (i - minimumOption_) * UIData.LINESPACING), (menuOptions_.ElementAt(i).Value.MState == OptionState.Usable ? Color.LightBlue : Color.Gray), 0.0f, new Vector2(0, size.Y / 2), 1.0f, SpriteEffects.None, 0.5f);
+							batch.DrawString(FontsResource.MenuFontLarge, selectedItem, new Vector2(UIData.ITEMSPOSITION.X, UIData.ITEMSPOSITION.Y + (i - minimumOption_) * UIData.LINESPACING), (menuOptions_.ElementAt(i).Value.MState == MenuOptionState.Normal ? Color.LightBlue : Color.Gray), 0.0f, new Vector2(0, size.Y / 2), 1.0f, SpriteEffects.None, 0.5f);
 						}
 					}
 
 					selItemPos = new Vector2(UIData.ITEMSPOSITION.X, UIData.ITEMSPOSITION.Y + (selectedItem_ - minimumOption_) * UIData.LINESPACING);
-					batch.Draw(UIData.MENU_BARSELECT, new Rectangle((int)(selItemPos.X - 25 + UIData.MENU_BARSELECT.Width / 2), (int)(selItemPos.Y - 20 + UIData.MENU_BARSELECT.Height / 2), (int)(UIData.MENU_BARSELECT.Width * SELECTED_SIZE), (int)(UIData.MENU_BARSELECT.Height * SELECTED_SIZE)), null, (menuOptions_.ElementAt(selectedItem_).Value.MState == OptionState.Usable ? Color.White : Color.Gray), 0f, new Vector2(UIData.MENU_BARSELECT.Width / 2, UIData.MENU_BARSELECT.Height / 2), SpriteEffects.None, 0f);
+					batch.Draw(UIData.MENU_BARSELECT, new Rectangle((int)(selItemPos.X - 25 + UIData.MENU_BARSELECT.Width / 2), (int)(selItemPos.Y - 20 + UIData.MENU_BARSELECT.Height / 2), (int)(UIData.MENU_BARSELECT.Width * SELECTED_SIZE), (int)(UIData.MENU_BARSELECT.Height * SELECTED_SIZE)), null, (menuOptions_.ElementAt(selectedItem_).Value.MState == MenuOptionState.Normal ? Color.White : Color.Gray), 0f, new Vector2(UIData.MENU_BARSELECT.Width / 2, UIData.MENU_BARSELECT.Height / 2), SpriteEffects.None, 0f);
 					selectedItem = menuOptions_.Keys.ElementAt(selectedItem_);
 					if (menuOptions_[selectedItem].Tip != null)
 					{
@@ -276,7 +276,7 @@ namespace ThirtySevenDaysToDie.Menus
 			sSize = FontsResource.MenuFontLarge.MeasureString(selectedOption);
 			// The selected label is drawn 50 pixels left of the row origin, at 1.2x scale, and
 			// grey when the option is not usable.
-			batch.DrawString(FontsResource.MenuFontLarge, selectedOption, selItemPos - new Vector2(50, 0), (menuOptions_.ElementAt(selectedItem_).Value.MState == OptionState.Usable ? Color.White : Color.Gray), 0.0f, new Vector2(0, sSize.Y / 2), SELECTED_SIZE, SpriteEffects.None, 0.5f);
+			batch.DrawString(FontsResource.MenuFontLarge, selectedOption, selItemPos - new Vector2(50, 0), (menuOptions_.ElementAt(selectedItem_).Value.MState == MenuOptionState.Normal ? Color.White : Color.Gray), 0.0f, new Vector2(0, sSize.Y / 2), SELECTED_SIZE, SpriteEffects.None, 0.5f);
 			batch.End();
 			g.SetRenderTarget(null);
 

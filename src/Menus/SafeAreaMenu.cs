@@ -64,15 +64,15 @@ namespace ThirtySevenDaysToDie.Menus
                     {
                         // X is clamped to 0..90 and Y to 0..50.
                         if (selectedItem_ == 0)
-                            ThirtySevenDaysToDie.UI.UIData.SAFEAREA.X = Math.Min(ThirtySevenDaysToDie.UI.UIData.SAFEAREA.X + 0.2f, 90);
+                            global::ThirtySevenDaysToDie.UI.UIData.SAFEAREA.X = Math.Min(global::ThirtySevenDaysToDie.UI.UIData.SAFEAREA.X + 0.2f, 90);
 
                         if (selectedItem_ == 1)
-                            ThirtySevenDaysToDie.UI.UIData.SAFEAREA.Y = Math.Min(ThirtySevenDaysToDie.UI.UIData.SAFEAREA.Y + 0.2f, 50);
+                            global::ThirtySevenDaysToDie.UI.UIData.SAFEAREA.Y = Math.Min(global::ThirtySevenDaysToDie.UI.UIData.SAFEAREA.Y + 0.2f, 50);
 
                         // Menus and the UI are re-laid out after every change so the new margin
                         // shows at once.
-                        ThirtySevenDaysToDie.UI.UIData.ResizeMenus();
-                        ThirtySevenDaysToDie.UI.UIData.ResizeUI();
+                        global::ThirtySevenDaysToDie.UI.UIData.ResizeMenus();
+                        global::ThirtySevenDaysToDie.UI.UIData.ResizeUI();
                     }
 
                     // Adust X
@@ -80,37 +80,37 @@ namespace ThirtySevenDaysToDie.Menus
                          GlobalData.Input[i].CurrentGamepadState.DPad.Left == ButtonState.Pressed)
                     {
                         if (selectedItem_ == 0)
-                            ThirtySevenDaysToDie.UI.UIData.SAFEAREA.X = Math.Max(ThirtySevenDaysToDie.UI.UIData.SAFEAREA.X - 0.2f, 0);
+                            global::ThirtySevenDaysToDie.UI.UIData.SAFEAREA.X = Math.Max(global::ThirtySevenDaysToDie.UI.UIData.SAFEAREA.X - 0.2f, 0);
 
                         if (selectedItem_ == 1)
-                            ThirtySevenDaysToDie.UI.UIData.SAFEAREA.Y = Math.Max(ThirtySevenDaysToDie.UI.UIData.SAFEAREA.Y - 0.2f, 0);
+                            global::ThirtySevenDaysToDie.UI.UIData.SAFEAREA.Y = Math.Max(global::ThirtySevenDaysToDie.UI.UIData.SAFEAREA.Y - 0.2f, 0);
 
-                        ThirtySevenDaysToDie.UI.UIData.ResizeMenus();
-                        ThirtySevenDaysToDie.UI.UIData.ResizeUI();
+                        global::ThirtySevenDaysToDie.UI.UIData.ResizeMenus();
+                        global::ThirtySevenDaysToDie.UI.UIData.ResizeUI();
                     }
                     else // Adust X
                         if (GlobalData.Input[i].LeftStickPosition.X > 0.5f)
                         {
                             if (selectedItem_ == 0)
-                                ThirtySevenDaysToDie.UI.UIData.SAFEAREA.X = Math.Min(ThirtySevenDaysToDie.UI.UIData.SAFEAREA.X + 1.0f, 90);
+                                global::ThirtySevenDaysToDie.UI.UIData.SAFEAREA.X = Math.Min(global::ThirtySevenDaysToDie.UI.UIData.SAFEAREA.X + 1.0f, 90);
 
                             if (selectedItem_ == 1)
-                                ThirtySevenDaysToDie.UI.UIData.SAFEAREA.Y = Math.Min(ThirtySevenDaysToDie.UI.UIData.SAFEAREA.Y + 1.0f, 50);
+                                global::ThirtySevenDaysToDie.UI.UIData.SAFEAREA.Y = Math.Min(global::ThirtySevenDaysToDie.UI.UIData.SAFEAREA.Y + 1.0f, 50);
 
-                            ThirtySevenDaysToDie.UI.UIData.ResizeMenus();
-                            ThirtySevenDaysToDie.UI.UIData.ResizeUI();
+                            global::ThirtySevenDaysToDie.UI.UIData.ResizeMenus();
+                            global::ThirtySevenDaysToDie.UI.UIData.ResizeUI();
                         }
                         else // Adust X
                             if (GlobalData.Input[i].LeftStickPosition.X < -0.5f)
                             {
                                 if (selectedItem_ == 0)
-                                    ThirtySevenDaysToDie.UI.UIData.SAFEAREA.X = Math.Max(ThirtySevenDaysToDie.UI.UIData.SAFEAREA.X - 1.0f, 0);
+                                    global::ThirtySevenDaysToDie.UI.UIData.SAFEAREA.X = Math.Max(global::ThirtySevenDaysToDie.UI.UIData.SAFEAREA.X - 1.0f, 0);
 
                                 if (selectedItem_ == 1)
-                                    ThirtySevenDaysToDie.UI.UIData.SAFEAREA.Y = Math.Max(ThirtySevenDaysToDie.UI.UIData.SAFEAREA.Y - 1.0f, 0);
+                                    global::ThirtySevenDaysToDie.UI.UIData.SAFEAREA.Y = Math.Max(global::ThirtySevenDaysToDie.UI.UIData.SAFEAREA.Y - 1.0f, 0);
 
-                                ThirtySevenDaysToDie.UI.UIData.ResizeMenus();
-                                ThirtySevenDaysToDie.UI.UIData.ResizeUI();
+                                global::ThirtySevenDaysToDie.UI.UIData.ResizeMenus();
+                                global::ThirtySevenDaysToDie.UI.UIData.ResizeUI();
                             }
                 }
             }

@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.Graphics;
 using ThirtySevenDaysToDie.Resources;
 using ThirtySevenDaysToDie.GamePlay;
 using ThirtySevenDaysToDie.UI;
-using ThirtySevenDaysToDie.Utilities;
 using Highscores2;
 
 namespace ThirtySevenDaysToDie.Menus
@@ -56,7 +55,7 @@ namespace ThirtySevenDaysToDie.Menus
         void UnlockableMenu_OnChooseMenuOption(MenuOption menuOption, int playerID)
         {
             // Locked options do nothing when chosen; only unlocked ones open the full image.
-            if (menuOption.MState == MenuOptionState.Unlocked)
+            if (menuOption.MState == MenuOptionState.Normal)
             {
                 Texture2D cImage = null;
                 switch (menuOption.Args[0])
@@ -131,16 +130,16 @@ namespace ThirtySevenDaysToDie.Menus
                 h_ = gData.UnlockHard   | h_;
             }
 
-            menuOptions_["Julie"].MState = (e_) ? MenuOptionState.Unlocked : MenuOptionState.Locked;
-            menuOptions_["Julie"].Tip =    (menuOptions_["Julie"].MState == MenuOptionState.Unlocked) ?
+            menuOptions_["Julie"].MState = (e_) ? MenuOptionState.Normal : MenuOptionState.Locked;
+            menuOptions_["Julie"].Tip =    (menuOptions_["Julie"].MState == MenuOptionState.Normal) ?
                                                    "This image has been unlocked." : "Complete the game on Easy to unlock this image.";
             
-            menuOptions_["Kim"].MState = (n_) ? MenuOptionState.Unlocked : MenuOptionState.Locked;
-            menuOptions_["Kim"].Tip = (menuOptions_["Kim"].MState == MenuOptionState.Unlocked) ?
+            menuOptions_["Kim"].MState = (n_) ? MenuOptionState.Normal : MenuOptionState.Locked;
+            menuOptions_["Kim"].Tip = (menuOptions_["Kim"].MState == MenuOptionState.Normal) ?
                                                    "This image has been unlocked." : "Complete the game on Normal to unlock this image.";
 
-            menuOptions_["Kim and Julie"].MState = (h_) ? MenuOptionState.Unlocked : MenuOptionState.Locked;
-            menuOptions_["Kim and Julie"].Tip = (menuOptions_["Kim and Julie"].MState == MenuOptionState.Unlocked) ?
+            menuOptions_["Kim and Julie"].MState = (h_) ? MenuOptionState.Normal : MenuOptionState.Locked;
+            menuOptions_["Kim and Julie"].Tip = (menuOptions_["Kim and Julie"].MState == MenuOptionState.Normal) ?
                                                    "This image has been unlocked." : "Complete the game on Hard to unlock this image.";
         }
 
@@ -169,7 +168,7 @@ namespace ThirtySevenDaysToDie.Menus
 
                     // ElementAt relies on the options enumerating in the order they were added, so
                     // the index lines up with miniImages_.
-                    if (menuOptions_.Values.ElementAt(selectedItem_).MState != MenuOptionState.Unlocked)
+                    if (menuOptions_.Values.ElementAt(selectedItem_).MState != MenuOptionState.Normal)
                     {
                         String s = "LOCKED";
                         // Half the measured text size is subtracted from the thumbnail centre,
@@ -177,7 +176,7 @@ namespace ThirtySevenDaysToDie.Menus
                         Vector2 t = new Vector2(FontsResource.TitleFont.MeasureString(s).X, FontsResource.TitleFont.MeasureString(s).Y);
                         batch.DrawString(FontsResource.TitleFont, s, new Vector2(miniRec_.Center.X, miniRec_.Center.Y) - t / 2, Color.Red);
                     }
-                    else if (menuOptions_.Values.ElementAt(selectedItem_).MState == MenuOptionState.Unlocked)
+                    else if (menuOptions_.Values.ElementAt(selectedItem_).MState == MenuOptionState.Normal)
                     {
                         String s = "UNLOCKED";
                         Vector2 t = new Vector2(FontsResource.TitleFont.MeasureString(s).X, FontsResource.TitleFont.MeasureString(s).Y);

@@ -51,7 +51,7 @@ namespace ThirtySevenDaysToDie.Objects
 		protected bool highlightOnDamage_ = false;
 		protected ObjectColor color_ = ObjectColor.none;
 		private Healthbar hBar_ = new Healthbar();
-        protected GameObjectPhase phase_ = GameObjectPhase.alive;
+        protected GameObjectPhase phase_ = GameObjectPhase.p1;
 		
 		/// <summary>
 		/// The killer of this object
@@ -634,7 +634,7 @@ namespace ThirtySevenDaysToDie.Objects
 		{
 			get
 			{
-				AIComponent ai = this.components_.AIComponent;
+				AIComponent<GameObject> ai = this.components_.AIComponent;
 				if (ai != null)
 					return ai.SideLength;
 

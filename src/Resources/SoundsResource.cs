@@ -83,7 +83,7 @@ namespace ThirtySevenDaysToDie.Resources
         /// position and gain are not used; every cue plays at the bank's own settings, scaled by
         /// the global "Volume" variable.
         /// </summary>
-        public static void Play(string name, Vector2 position, float gain)
+        public static void Play(string name, Vector2 position = default(Vector2), float gain = 1f)
         {
             // A volume of exactly zero skips the cue entirely instead of playing it silently.
             if (SoundsResource.volume_ == 0f)

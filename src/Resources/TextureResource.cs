@@ -70,7 +70,7 @@ namespace ThirtySevenDaysToDie.Resources
         /// Passing null for imageName uses the asset name as the image key. A repeat load only
         /// bumps the count and indexes the cached group.
         /// </summary>
-        public Texture2D LoadAsset(string assetName, string imageName)
+        public Texture2D LoadAsset(string assetName, string imageName = null)
         {
             Open();
             if (imageName == null) { imageName = assetName; }

@@ -41,7 +41,7 @@ namespace ThirtySevenDaysToDie.Storyline
 		
 		public static void Play(int comicID)
 		{
-			ThirtySevenDaysToDie.UI.LoadingScreen.LoadComics();
+			global::ThirtySevenDaysToDie.UI.LoadingScreen.LoadComics();
 			// A background thread so the loading screen keeps running. comic_ is set before
 			// loading finishes, and LoadComplete signals when it is ready.
 			new Thread(new ParameterizedThreadStart(LoadingThread))
@@ -50,9 +50,9 @@ namespace ThirtySevenDaysToDie.Storyline
 		
 		static void LoadingThread(object comicID)
 		{
-			comic_ = new ThirtySevenDaysToDie.Comic_Player.ComicPlayer();
+			comic_ = new global::ThirtySevenDaysToDie.Comic_Player.ComicPlayer();
 			comic_.LoadComic("Storyline/anim-scene" + (int)comicID + "/", "scene" + comicID.ToString(), GlobalData.ContentManager);
-			ThirtySevenDaysToDie.UI.LoadingScreen.LoadComplete();
+			global::ThirtySevenDaysToDie.UI.LoadingScreen.LoadComplete();
 		}
 		
 		public static void Play()
@@ -150,7 +150,7 @@ namespace ThirtySevenDaysToDie.Storyline
 			}
 		}
         
-		private static ThirtySevenDaysToDie.Comic_Player.ComicPlayer comic_;
+		private static global::ThirtySevenDaysToDie.Comic_Player.ComicPlayer comic_;
 		private static int songCtr_ = 0;
         private static bool isPlaying_ = false;
         

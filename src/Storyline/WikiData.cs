@@ -18,7 +18,7 @@ namespace Storyline
             
             // The path is relative, so it is resolved against the working directory; a missing
             // file throws.
-            Stream stream = new FileStream("Common_Content\\Resources\\wiki.xml", FileMode.Open, FileAccess.Read);
+            Stream stream = new FileStream("Common_Content/Resources/wiki.xml", FileMode.Open, FileAccess.Read);
             XmlSerializer serializer = new XmlSerializer(typeof(List<WEItem>));
 
             // If deserializing throws, the stream is left open and DATA stays as the empty list.

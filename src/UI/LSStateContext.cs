@@ -6,15 +6,12 @@ using Microsoft.Xna.Framework.Media;
 using XNATweener;
 using ThirtySevenDaysToDie.Menus;
 using ThirtySevenDaysToDie.Resources;
-using ThirtySevenDaysToDie.Sound;
-using ThirtySevenDaysToDie.Screens;
 using ThirtySevenDaysToDie.Storyline;
-using ThirtySevenDaysToDie.Enemies;
 using ThirtySevenDaysToDie.Levels;
 
 
 /*
- * Namespace:       ThirtySevenDaysToDie.UI
+ * Namespace:       global::ThirtySevenDaysToDie.UI
  * File:            LSStateContext.cs
  * Classes:         LSWaitingOnLoadState, LSStateContext, LSIntroStateContext - State, LSLevelLoadingStateContext - State: (LSWaitingOnKeyState - State, LSReadyState - State, LSCanceState - State),  ComicsLoadingScreenState - State: (LoadingStatusReadyState - State)
  * Description:     Loading screen states used while the game start-up, a level or the comics are loading.

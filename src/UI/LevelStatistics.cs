@@ -113,15 +113,15 @@ namespace ThirtySevenDaysToDie.UI
                 {
                     // MAINPLAYERNAMES needs an entry for every player index. Every player after
                     // the first shares the right-hand column.
-                    batch.DrawString(ThirtySevenDaysToDie.Resources.FontsResource.TitleFont, UIData.MAINPLAYERNAMES[k], Title_Position, Color.White);
+                    batch.DrawString(global::ThirtySevenDaysToDie.Resources.FontsResource.TitleFont, UIData.MAINPLAYERNAMES[k], Title_Position, Color.White);
                 }
                 else
                 {
                     // Origin at the text width makes the name end at the right margin, mirroring
                     // the left one.
-                    float len = ThirtySevenDaysToDie.Resources.FontsResource.TitleFont.MeasureString(UIData.MAINPLAYERNAMES[k]).X;
+                    float len = global::ThirtySevenDaysToDie.Resources.FontsResource.TitleFont.MeasureString(UIData.MAINPLAYERNAMES[k]).X;
 
-                    batch.DrawString(ThirtySevenDaysToDie.Resources.FontsResource.TitleFont, UIData.MAINPLAYERNAMES[k], new Vector2(GlobalData.ScreenSize.X - Title_Position.X, Title_Position.Y), Color.White, 0f, new Vector2(len,0f), 1f, SpriteEffects.None, 0f);
+                    batch.DrawString(global::ThirtySevenDaysToDie.Resources.FontsResource.TitleFont, UIData.MAINPLAYERNAMES[k], new Vector2(GlobalData.ScreenSize.X - Title_Position.X, Title_Position.Y), Color.White, 0f, new Vector2(len,0f), 1f, SpriteEffects.None, 0f);
                 }
 
                 // Draw statistic parameters
@@ -129,24 +129,24 @@ namespace ThirtySevenDaysToDie.UI
                 {
                     UIData.IntToStatusString(currentDataString_[i][k], currentData_[i][k]);
 
-                    Vector2 labelSize = ThirtySevenDaysToDie.Resources.FontsResource.TitleFont.MeasureString(labels[i]);
+                    Vector2 labelSize = global::ThirtySevenDaysToDie.Resources.FontsResource.TitleFont.MeasureString(labels[i]);
 
                     if (k == 0)
                     {
-                        batch.DrawString(ThirtySevenDaysToDie.Resources.FontsResource.TitleFont, labels[i], Item_Starting_Position + new Vector2(0f, Y_INTERVAL * i), Color.White);
+                        batch.DrawString(global::ThirtySevenDaysToDie.Resources.FontsResource.TitleFont, labels[i], Item_Starting_Position + new Vector2(0f, Y_INTERVAL * i), Color.White);
 
-                        batch.DrawString(ThirtySevenDaysToDie.Resources.FontsResource.TitleFont, currentDataString_[i][k], Item_Starting_Position + new Vector2(labelSize.X + 10f, Y_INTERVAL * i), Color.White);
+                        batch.DrawString(global::ThirtySevenDaysToDie.Resources.FontsResource.TitleFont, currentDataString_[i][k], Item_Starting_Position + new Vector2(labelSize.X + 10f, Y_INTERVAL * i), Color.White);
                     }
                     else
                     {
                         // The width of the whole row (label, 10 px gap, value) is used as the
                         // origin for both strings, so the row ends at the mirrored margin with the
                         // same spacing.
-                        float param_size = labelSize.X + 10f + ThirtySevenDaysToDie.Resources.FontsResource.TitleFont.MeasureString(currentDataString_[i][k]).X;
+                        float param_size = labelSize.X + 10f + global::ThirtySevenDaysToDie.Resources.FontsResource.TitleFont.MeasureString(currentDataString_[i][k]).X;
 
-                        batch.DrawString(ThirtySevenDaysToDie.Resources.FontsResource.TitleFont, labels[i], new Vector2(GlobalData.ScreenSize.X - Item_Starting_Position.X, Item_Starting_Position.Y + (Y_INTERVAL) * i), Color.White, 0f, new Vector2(param_size, 0f), 1f, SpriteEffects.None, 0f);
+                        batch.DrawString(global::ThirtySevenDaysToDie.Resources.FontsResource.TitleFont, labels[i], new Vector2(GlobalData.ScreenSize.X - Item_Starting_Position.X, Item_Starting_Position.Y + (Y_INTERVAL) * i), Color.White, 0f, new Vector2(param_size, 0f), 1f, SpriteEffects.None, 0f);
 
-                        batch.DrawString(ThirtySevenDaysToDie.Resources.FontsResource.TitleFont, currentDataString_[i][k], new Vector2(GlobalData.ScreenSize.X - Item_Starting_Position.X + labelSize.X + 10f, Item_Starting_Position.Y + (Y_INTERVAL) * i), Color.White, 0f, new Vector2(param_size, 0f), 1f, SpriteEffects.None, 0f);
+                        batch.DrawString(global::ThirtySevenDaysToDie.Resources.FontsResource.TitleFont, currentDataString_[i][k], new Vector2(GlobalData.ScreenSize.X - Item_Starting_Position.X + labelSize.X + 10f, Item_Starting_Position.Y + (Y_INTERVAL) * i), Color.White, 0f, new Vector2(param_size, 0f), 1f, SpriteEffects.None, 0f);
 
                     }
 

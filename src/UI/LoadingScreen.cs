@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using ThirtySevenDaysToDie.Resources;
-using ThirtySevenDaysToDie.Utilities;
 using ThirtySevenDaysToDie.UI;
 
 namespace ThirtySevenDaysToDie.UI

@@ -5,7 +5,6 @@ using ThirtySevenDaysToDie.Resources;
 using ThirtySevenDaysToDie.Objects.Components;
 using ThirtySevenDaysToDie.Graphics;
 using ThirtySevenDaysToDie.Camera;
-using ThirtySevenDaysToDie.Objects.Players;
 using ThirtySevenDaysToDie.Objects.Enemies;
 using ThirtySevenDaysToDie.Objects.Effect_Objects;
 using ThirtySevenDaysToDie.Objects.Bosses.TankBoss;

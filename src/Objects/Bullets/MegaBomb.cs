@@ -8,7 +8,6 @@ using ThirtySevenDaysToDie.Camera;
 
 using ThirtySevenDaysToDie.Objects.Effect_Objects;
 
-using ThirtySevenDaysToDie.Objects.ParticleSystems;
 
 namespace ThirtySevenDaysToDie.Objects.Bullets
 {

@@ -100,7 +100,7 @@ namespace ThirtySevenDaysToDie.Objects.Bullets
             this.Components.PhysicsComponent.Rotation = rotation;
             // Launch push of length 7 along the fired direction; rotation is shifted by a quarter
             // turn to match the sprite facing.
-            Vector2 temp = (GlobalFunctions.RotationToVector(rotation - GlobalFunctions.PiOver2));
+            Vector2 temp = (GlobalFunctions.RotationToVector(rotation - MathHelper.PiOver2));
             temp *= 7;
             this.Components.PhysicsComponent.FollowRotation = false;
             this.Components.PhysicsComponent.IsAccelerating = true;
@@ -110,7 +110,7 @@ namespace ThirtySevenDaysToDie.Objects.Bullets
             this.Components.PhysicsComponent.Velocity = 300;
             this.Components.GraphicsComponent.SetTransform(position, rotation);
             this.Components.GraphicsComponent.ObjectColor = color;
-            if (color == ObjectColor.Red)
+            if (color == ObjectColor.red)
             {
                 this.Components.GraphicsComponent.AnimatingSprite.CurrentAnimation = "red";
             }

@@ -6,7 +6,6 @@ using ThirtySevenDaysToDie.Resources;
 using ThirtySevenDaysToDie.Graphics;
 using ThirtySevenDaysToDie.Objects.Components;
 using ThirtySevenDaysToDie.Objects.Player_Object;
-using ThirtySevenDaysToDie.Objects.Player_Object.Equipment;
 using Microsoft.Xna.Framework.Input;
 
 namespace ThirtySevenDaysToDie.Objects.Bullets

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using ThirtySevenDaysToDie.Resources;
 using ThirtySevenDaysToDie.Graphics;
-using ThirtySevenDaysToDie.Collisions;
 using ThirtySevenDaysToDie.Objects.Effect_Objects;
 
 namespace ThirtySevenDaysToDie.Objects.Collectables

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using ThirtySevenDaysToDie.AI;
 using Microsoft.Xna.Framework.Graphics;
-using ThirtySevenDaysToDie.Objects.Weapons;
 
 namespace ThirtySevenDaysToDie.Objects.Components
 {
@@ -96,7 +95,7 @@ namespace ThirtySevenDaysToDie.Objects.Components
             this.hostile_ = hostile;
             this.targetSelection_ = targetSelection;
             targetSwitchCtr_ = 0;
-            if (GlobalData.GameType == GameType.Solo)
+            if (GlobalData.GameType == GameType.Single)
             {
                 if (hostile)
                     targetId_ = 0;

@@ -3,8 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using ThirtySevenDaysToDie.Graphics;
 using ThirtySevenDaysToDie.Resources;
-using ThirtySevenDaysToDie.Collisions;
-using ThirtySevenDaysToDie.Sound;
 using ThirtySevenDaysToDie.Objects.Components;
 
 namespace ThirtySevenDaysToDie.Objects.Effect_Objects

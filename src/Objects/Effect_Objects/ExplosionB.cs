@@ -3,13 +3,12 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using ThirtySevenDaysToDie.Objects;
 using ThirtySevenDaysToDie.Objects.Components;
-using ThirtySevenDaysToDie.Enemies;
 using ThirtySevenDaysToDie.Graphics;
 using ThirtySevenDaysToDie.Resources;
 
 
 /*
- * Namespace:       ThirtySevenDaysToDie.Objects.Effect_Objects
+ * Namespace:       global::ThirtySevenDaysToDie.Objects.Effect_Objects
  * File:            BombExplosion.cs
  * Classes:         ExplosionB - Explosion
  * Description:     Handles the bomb explosion effect.

@@ -3,7 +3,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using ThirtySevenDaysToDie.Resources;
-using ThirtySevenDaysToDie.Utilities;
 using ThirtySevenDaysToDie.Graphics;
 using ThirtySevenDaysToDie.Objects.Components;
 

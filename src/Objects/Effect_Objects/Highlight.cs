@@ -3,12 +3,11 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using ThirtySevenDaysToDie.Objects;
 using ThirtySevenDaysToDie.Objects.Components;
-using ThirtySevenDaysToDie.Enemies;
 using ThirtySevenDaysToDie.Resources;
 
 
 /*
- * Namespace:       ThirtySevenDaysToDie.Objects.Effect_Objects
+ * Namespace:       global::ThirtySevenDaysToDie.Objects.Effect_Objects
  * File:            Highlight.cs
  * Classes:         Highlight - GameObject
  * Notes:           It is actually a game object.

@@ -5,13 +5,12 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using ThirtySevenDaysToDie.Objects;
 using ThirtySevenDaysToDie.Objects.Components;
-using ThirtySevenDaysToDie.Enemies;
 using ThirtySevenDaysToDie.Graphics;
 using ThirtySevenDaysToDie.Resources;
 
 
 /*
- * Namespace:       ThirtySevenDaysToDie.Objects.Enemies
+ * Namespace:       global::ThirtySevenDaysToDie.Objects.Enemies
  * File:            Ball.cs
  * Classes:         Ball - GameObject
  * Description:     Handles the Ball enemy.
@@ -149,7 +148,7 @@ namespace ThirtySevenDaysToDie.Objects.Enemies
         private void Ball_OnDeath(GameObject me, GameObject source)
         {
             // Particle system 4 is used for the burst; any colour other than Red is drawn blue.
-            GameData.LEVEL.LevelData.ParticleSystems[4].AddParticles(position_, 0.75f, (ObjectColor == ObjectColor.Red) ? Color.Red : Color.Blue);
+            GameData.LEVEL.LevelData.ParticleSystems[4].AddParticles(position_, 0.75f, (ObjectColor == ObjectColor.red) ? Color.Red : Color.Blue);
         }
 
         /*

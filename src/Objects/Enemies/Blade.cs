@@ -5,9 +5,7 @@ using ThirtySevenDaysToDie.Resources;
 using ThirtySevenDaysToDie.Graphics;
 using ThirtySevenDaysToDie.Objects.Components;
 using ThirtySevenDaysToDie.Objects.Player_Object;
-using ThirtySevenDaysToDie.Objects.Player_Object.Equipment;
 using Microsoft.Xna.Framework.Input;
-using IInputDevice = ThirtySevenDaysToDie.Devices.IInputDevice;
 
 namespace ThirtySevenDaysToDie.Objects.Enemies
 {

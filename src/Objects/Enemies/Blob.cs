@@ -6,7 +6,6 @@ using ThirtySevenDaysToDie.Graphics;
 using ThirtySevenDaysToDie.Resources;
 using ThirtySevenDaysToDie.Objects.Components;
 using ThirtySevenDaysToDie.Objects.Bullets;
-using ThirtySevenDaysToDie.Objects.ParticleSystems;
 using ThirtySevenDaysToDie.Objects.Effect_Objects;
 
 namespace ThirtySevenDaysToDie.Objects.Enemies

@@ -108,24 +108,24 @@ namespace ThirtySevenDaysToDie.Objects.Enemies
             if (pop != null)
             {
                 pop.Initialize(position_, ObjectColor);
-                pop.Components.GraphicsComponent.Color = ObjectColor == ObjectColor.Red ? Color.Red : Color.Blue;
+                pop.Components.GraphicsComponent.Color = ObjectColor == ObjectColor.red ? Color.Red : Color.Blue;
             }
 
             GameData.LEVEL.LevelData.ParticleSystems[0].AddParticles(
                                                                 position_, 
                                                                 1f, 
-                                                                ObjectColor == ObjectColor.Red ? 
+                                                                ObjectColor == ObjectColor.red ? 
                                                                 Color.Red : Color.Blue);        
             GameData.LEVEL.LevelData.ParticleSystems[4].AddParticles(
                                                                 position_, 
                                                                 0.75f, 
-                                                                ObjectColor == ObjectColor.Red ? 
+                                                                ObjectColor == ObjectColor.red ? 
                                                                 Color.Red : Color.Blue);
 
             GameData.LEVEL.LevelData.ParticleSystems[11].AddParticles(
                                                                 position_,
                                                                 3f,
-                                                                ObjectColor == ObjectColor.Red ?
+                                                                ObjectColor == ObjectColor.red ?
                                                                 Color.Red : Color.Blue);
 
             GameData.LEVEL.LevelData.ParticleSystems[11].AddParticles(

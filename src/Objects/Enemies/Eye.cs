@@ -29,7 +29,7 @@ namespace ThirtySevenDaysToDie.Objects.Enemies
             // Separate component for the spawn effect, which is reset in Initialize and driven in
             // Update.
             spawnGC_ = new GraphicsComponent(objectName_ + "_SPAWN", this,sprite, spriteMask, new Vector2(128.0f, 128.0f));
-            ThirtySevenDaysToDie.Graphics.Animation spawnAnimation = new ThirtySevenDaysToDie.Graphics.Animation(128, 128, 1, 0, 0, 1, 1);
+            global::ThirtySevenDaysToDie.Graphics.Animation spawnAnimation = new global::ThirtySevenDaysToDie.Graphics.Animation(128, 128, 1, 0, 0, 1, 1);
             spawnGC_.AnimatingSprite.Animations.Add("Anim", spawnAnimation);
             spawnGC_.AnimatingSprite.CurrentAnimation = "Anim";
             spawnGC_.AnimatingSprite.StartAnimation();
@@ -37,7 +37,7 @@ namespace ThirtySevenDaysToDie.Objects.Enemies
             components_.Add(spawnGC_);
 
             GraphicsComponent gc = new GraphicsComponent(objectName_, this, sprite, spriteMask, new Vector2(128.0f, 128.0f));
-            Graphics.Animation animation = new ThirtySevenDaysToDie.Graphics.Animation(512, 256, 8, 0, 0, 10, 2);
+            Graphics.Animation animation = new global::ThirtySevenDaysToDie.Graphics.Animation(512, 256, 8, 0, 0, 10, 2);
             gc.AnimatingSprite.Animations.Add("Anim", animation);
             gc.AnimatingSprite.CurrentAnimation = "Anim";
             gc.AnimatingSprite.StartAnimation();
@@ -98,14 +98,14 @@ namespace ThirtySevenDaysToDie.Objects.Enemies
             {
                 bp.Initialize(position_, this.ObjectColor);
                 // Only RED maps to red; every other color is tinted blue.
-                bp.Components.GraphicsComponent.Color = ((ObjectColor == ObjectColor.RED) ? Color.Red : Color.Blue);
+                bp.Components.GraphicsComponent.Color = ((ObjectColor == ObjectColor.red) ? Color.Red : Color.Blue);
             }
 
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticleSystemNames.EXPLOSION].AddParticles(position_, 1f, ((ObjectColor == ObjectColor.RED) ? Color.Red : Color.Blue));
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticleSystemNames.POO].AddParticles(position_, .75f, ((ObjectColor == ObjectColor.RED) ? Color.Red : Color.Blue));
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticleSystemNames.SMOG].AddParticles(position_, 3f, ((ObjectColor == ObjectColor.RED) ? Color.Red : Color.Blue));
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.Explosion].AddParticles(position_, 1f, ((ObjectColor == ObjectColor.red) ? Color.Red : Color.Blue));
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.Blood].AddParticles(position_, .75f, ((ObjectColor == ObjectColor.red) ? Color.Red : Color.Blue));
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.ExplosionSmoke].AddParticles(position_, 3f, ((ObjectColor == ObjectColor.red) ? Color.Red : Color.Blue));
             // Smog is emitted twice, once tinted and once white.
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticleSystemNames.SMOG].AddParticles(position_, 3f, Color.White);
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.ExplosionSmoke].AddParticles(position_, 3f, Color.White);
         }
 
         public override void Delete()

@@ -7,7 +7,6 @@ using ThirtySevenDaysToDie.Graphics;
 using ThirtySevenDaysToDie.Resources;
 using ThirtySevenDaysToDie.Objects.Components;
 using ThirtySevenDaysToDie.Objects.Effect_Objects;
-using ThirtySevenDaysToDie.Utilities;
 
 namespace ThirtySevenDaysToDie.Objects.Enemies
 {

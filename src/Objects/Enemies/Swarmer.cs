@@ -94,7 +94,7 @@ namespace ThirtySevenDaysToDie.Objects.Enemies{
             {
                 rs.Initialize(position_, ObjectColor);
                 // Tints the pop red for a RED swarmer and blue for any other colour.
-                rs.Components.GraphicsComponent.Color = ObjectColor == ObjectColor.RED ? Color.Red : Color.Blue;
+                rs.Components.GraphicsComponent.Color = ObjectColor == ObjectColor.red ? Color.Red : Color.Blue;
             } 
         }
 

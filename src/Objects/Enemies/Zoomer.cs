@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Storage;
 using ThirtySevenDaysToDie.Objects.Components;
-using ThirtySevenDaysToDie.Objects.Weapon_Objects;
 using ThirtySevenDaysToDie.Resources;
 using ThirtySevenDaysToDie.Objects.Effect_Objects;
 using ThirtySevenDaysToDie.Graphics;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
-using ThirtySevenDaysToDie.Physics;
 using ThirtySevenDaysToDie.Graphics;
 using ThirtySevenDaysToDie.Resources;
 using ThirtySevenDaysToDie.Objects.Components;

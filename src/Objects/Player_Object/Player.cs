@@ -9,7 +9,6 @@ using ThirtySevenDaysToDie.Objects.Components;
 using ThirtySevenDaysToDie.Objects.Effect_Objects;
 using ThirtySevenDaysToDie.Objects.Enemies;
 using ThirtySevenDaysToDie.Resources;
-using ThirtySevenDaysToDie.Screen_Objects;
 using ThirtySevenDaysToDie.UI;
 
 namespace ThirtySevenDaysToDie.Objects.Player_Object
@@ -202,14 +201,14 @@ namespace ThirtySevenDaysToDie.Objects.Player_Object
 			// still goes on.
 			if (e != null) e.Initialize(position_, ObjectColor.none, 1f);
 
-			GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.PType.PExplo].AddParticles(position_, 1.5f);
-			GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.PType.PFire].AddParticles(position_, 1.5f);
-			GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.PType.Emoji].AddParticles(position_, 1f, ObjectColor == ObjectColor.red ? Color.Red : Color.Blue);
+			GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.Explosion].AddParticles(position_, 1.5f);
+			GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.SmallExplosion].AddParticles(position_, 1.5f);
+			GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.ClusterExplosion].AddParticles(position_, 1f, ObjectColor == ObjectColor.red ? Color.Red : Color.Blue);
 
 			ExplosionRing er = GameData.LEVEL.LevelData.ExplosionRings.AddObject();
 			if (er != null) er.Initialize(1.5f, 0.075f, position_, Color.White);
 
-			GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.PType.Snow].AddParticles(position_, 4f);
+			GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.PixelDust].AddParticles(position_, 4f);
 
 			SoundsResource.Play(SoundsList.PLAYER_DEATH);
 
@@ -518,7 +517,7 @@ namespace ThirtySevenDaysToDie.Objects.Player_Object
 			}
 			else
 			{
-				if (GlobalData.GameType == GameType.Singleplayer)
+				if (GlobalData.GameType == GameType.Single)
 				{
 					loseS();
 				}
@@ -816,27 +815,27 @@ namespace ThirtySevenDaysToDie.Objects.Player_Object
 				// Three thruster points behind the ship, each drawing three tinted particle
 				// layers.
 				Vector2 pos = position_ + Vector2.Transform(new Vector2(0, 20), Matrix.CreateRotationZ(rotation_));
-				GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.PType.FireLight].AddParticles(pos, 3f,
+				GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.PlayerTrace].AddParticles(pos, 3f,
 					ObjectColor == ObjectColor.red ? new Color(255, 165, 0, 50) : new Color(173, 216, 230, 50));
-				GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.PType.FireLight].AddParticles(pos, 3f,
+				GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.PlayerTrace].AddParticles(pos, 3f,
 					ObjectColor == ObjectColor.red ? new Color(255, 0, 0, 50) : new Color(0, 0, 255, 100));
-				GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.PType.FireLight].AddParticles(pos, 3f,
+				GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.PlayerTrace].AddParticles(pos, 3f,
 					ObjectColor == ObjectColor.red ? new Color(255, 192, 203, 50) : new Color(0, 255, 255, 100));
 
 				Vector2 pos2 = position_ + Vector2.Transform(new Vector2(10, 15), Matrix.CreateRotationZ(rotation_));
-				GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.PType.FireLight].AddParticles(pos2, 3f,
+				GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.PlayerTrace].AddParticles(pos2, 3f,
 					ObjectColor == ObjectColor.red ? new Color(255, 165, 0, 50) : new Color(173, 216, 230, 50));
-				GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.PType.FireLight].AddParticles(pos2, 3f,
+				GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.PlayerTrace].AddParticles(pos2, 3f,
 					ObjectColor == ObjectColor.red ? new Color(255, 0, 0, 50) : new Color(0, 0, 255, 100));
-				GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.PType.FireLight].AddParticles(pos2, 3f,
+				GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.PlayerTrace].AddParticles(pos2, 3f,
 					ObjectColor == ObjectColor.red ? new Color(255, 192, 203, 50) : new Color(0, 255, 255, 100));
 
 				Vector2 pos3 = position_ + Vector2.Transform(new Vector2(-10, 15), Matrix.CreateRotationZ(rotation_));
-				GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.PType.FireLight].AddParticles(pos3, 3f,
+				GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.PlayerTrace].AddParticles(pos3, 3f,
 					ObjectColor == ObjectColor.red ? new Color(255, 165, 0, 50) : new Color(173, 216, 230, 50));
-				GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.PType.FireLight].AddParticles(pos3, 3f,
+				GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.PlayerTrace].AddParticles(pos3, 3f,
 					ObjectColor == ObjectColor.red ? new Color(255, 0, 0, 50) : new Color(0, 0, 255, 100));
-				GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.PType.FireLight].AddParticles(pos3, 3f,
+				GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.PlayerTrace].AddParticles(pos3, 3f,
 					ObjectColor == ObjectColor.red ? new Color(255, 192, 203, 50) : new Color(0, 255, 255, 100));
 
 				Components.PhysicsComponent.DisplacementStep = movementDirection;

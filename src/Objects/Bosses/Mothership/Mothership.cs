@@ -15,6 +15,7 @@ using ThirtySevenDaysToDie.GamePlay;
 using ThirtySevenDaysToDie.Objects.Enemies;
 using ThirtySevenDaysToDie.Objects.Gates;
 using ThirtySevenDaysToDie.Objects.Effect_Objects;
+using Range = ThirtySevenDaysToDie.Graphics.Range;
 
 namespace ThirtySevenDaysToDie.Objects.Bosses.Mothership
 {
@@ -209,9 +210,9 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.Mothership
 
             Vector2 pos = new Vector2(Components.GraphicsComponent.BoundingBox.X, Components.GraphicsComponent.BoundingBox.Y);
             
-            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ExpDust].AddParticles(pos,3);
-            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ExpSmoke].AddParticles(pos, 3);            
-            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ExpFire].AddParticles(position_, 1.5f, Color.Yellow);
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.PixelDust].AddParticles(pos,3);
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.ExplosionSmoke].AddParticles(pos, 3);            
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.SmallExplosion].AddParticles(position_, 1.5f, Color.Yellow);
 
             var expRing = GameData.LEVEL.LevelData.ExplosionRings.AddObject();
             if (null != expRing)
@@ -833,8 +834,8 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.Mothership
 
                     Vector2 position = new Vector2(components_.GraphicsComponent.BoundingBox.X + GlobalData.RND.Next(-50, 50), components_.GraphicsComponent.BoundingBox.Y + GlobalData.RND.Next(-50, 50));
 
-                    GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ExpDust].AddParticles(position, 0.5f);
-                    GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ExpSmoke].AddParticles(position, 0.5f);
+                    GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.PixelDust].AddParticles(position, 0.5f);
+                    GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.ExplosionSmoke].AddParticles(position, 0.5f);
                     
                     this.expCtr_ = 0;
                 }

@@ -3,12 +3,10 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using ThirtySevenDaysToDie.Collisions;
 using ThirtySevenDaysToDie.Levels;
 using ThirtySevenDaysToDie.Objects.Bullets;
 using ThirtySevenDaysToDie.Objects.Components;
 using ThirtySevenDaysToDie.Resources;
-using ThirtySevenDaysToDie.States;
 
 namespace ThirtySevenDaysToDie.Objects.Bosses.Mothership
 {
@@ -82,10 +80,10 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.Mothership
             // Particles start at the centre of the drawn bounding box, not at position_.
             pos = new Vector2(bb.Center.X, components_.GraphicsComponent.BoundingBox.Center.Y);
 
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticleType.pinkSplosion].AddParticles(pos, 0.5f);
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticleType.orangeSplosion].AddParticles(pos, 0.5f);
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.SmallExplosion].AddParticles(pos, 0.5f);
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.Explosion].AddParticles(pos, 0.5f);
             // The recoloured burst follows the gun's colour: any value other than Red gives blue.
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticleType.colorMeSplosion].AddParticles(pos, 0.5f,this.ObjectColor == ObjectColor.Red ? Color.Red : Color.Blue);
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.ClusterExplosion].AddParticles(pos, 0.5f,this.ObjectColor == ObjectColor.red ? Color.Red : Color.Blue);
         }
 
         public override void Delete()

@@ -77,7 +77,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.Mothership
             Vector2 Pos = new Vector2(temp.Center.X, components_.GraphicsComponent.BoundingBox.Center.Y);
             GameData.LEVEL.LevelData.ParticleSystems[1].AddParticles(Pos, .5f);
             GameData.LEVEL.LevelData.ParticleSystems[2].AddParticles(Pos, .5f);
-            GameData.LEVEL.LevelData.ParticleSystems[4].AddParticles(Pos, .5f, this.ObjectColor == ObjectColor.Red ? Color.Red : Color.Blue);
+            GameData.LEVEL.LevelData.ParticleSystems[4].AddParticles(Pos, .5f, this.ObjectColor == ObjectColor.red ? Color.Red : Color.Blue);
         }
 
         /// <summary>

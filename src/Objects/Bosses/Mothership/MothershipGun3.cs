@@ -4,7 +4,6 @@ using ThirtySevenDaysToDie.Objects;
 using ThirtySevenDaysToDie.Objects.Bullets;
 using ThirtySevenDaysToDie.Objects.Components;
 using ThirtySevenDaysToDie.Resources;
-using ThirtySevenDaysToDie.Resources.WorldResources;
 
 namespace ThirtySevenDaysToDie.Objects.Bosses.Mothership {
 	/// <summary>
@@ -72,7 +71,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.Mothership {
 			GameData.LEVEL.LevelData.ParticleSystems[2].AddParticles(pos, 0.5f);
 			// Tints the last particle burst by the gun's color; any color other than Red gets
 			// blue.
-			GameData.LEVEL.LevelData.ParticleSystems[4].AddParticles(pos, 0.5f, ((this.ObjectColor == ObjectColor.Red ? Color.Red : Color.Blue)));
+			GameData.LEVEL.LevelData.ParticleSystems[4].AddParticles(pos, 0.5f, ((this.ObjectColor == ObjectColor.red ? Color.Red : Color.Blue)));
 		}
 
 		/// <summary>

@@ -9,18 +9,10 @@ using Microsoft.Xna.Framework.Storage;
 using ThirtySevenDaysToDie.Objects.Components;
 using ThirtySevenDaysToDie.Resources;
 using ThirtySevenDaysToDie.Objects.Bullets;
-using ThirtySevenDaysToDie.Objects.Components.GraphicsComponents;
 using ThirtySevenDaysToDie.Graphics;
 using ThirtySevenDaysToDie.AI;
-using ThirtySevenDaysToDie.Collision;
-using ThirtySevenDaysToDie.GameManager;
-using ThirtySevenDaysToDie.File_IO;
 using ThirtySevenDaysToDie.Objects.Player_Object;
-using ThirtySevenDaysToDie.Objects.AutoTurrets;
 using ThirtySevenDaysToDie.Objects.Effect_Objects;
-using ThirtySevenDaysToDie.Objects.Misc_Objects;
-using ThirtySevenDaysToDie.Objects.Node_Objects;
-using ThirtySevenDaysToDie.GameStates;
 
 namespace ThirtySevenDaysToDie.Objects.Bosses.SpiderBoss
 {
@@ -251,7 +243,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.SpiderBoss
 
         private void SpiderBoss_OnDamage(Vector2 position)
         {
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticleSystems.particleList.bloodSpray].AddParticles(
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.Blood].AddParticles(
                 position, 3.0f, Color.Green);
 
             BloodPop obj = GameData.LEVEL.LevelData.BloodPops.AddObject();
@@ -321,11 +313,11 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.SpiderBoss
 
             Vector2 pos = new Vector2(components_.GraphicsComponent.BoundingBox.X,
                 components_.GraphicsComponent.BoundingBox.Y);
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticleSystems.particleList.explosion].AddParticles(
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.Explosion].AddParticles(
                 pos, 3.0f);
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticleSystems.particleList.blood].AddParticles(
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.Blood].AddParticles(
                 pos, 3.0f);
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticleSystems.particleList.bloodBurst].AddParticles(
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.ClusterExplosion].AddParticles(
                 position_, 1.5f, Color.Green);
             // Each effect is added only if its list yields an object.
             ExplosionRing exr = GameData.LEVEL.LevelData.ExplosionRings.AddObject();
@@ -338,7 +330,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.SpiderBoss
             {
                 expl.Initialize(this.Position, ObjectColor.none, 2.0f);
             }
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticleSystems.particleList.smokeRise].AddParticles(position_, 4.0f);
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.SmokePlume].AddParticles(position_, 4.0f);
         }
 
         public override void Delete()
@@ -479,11 +471,11 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.SpiderBoss
                         GlobalData.RND.Next(-100, 100),
                         this.components_.GraphicsComponent.BoundingBox.Y + GlobalData.RND.Next(-100, 100));
 
-                    GameData.LEVEL.LevelData.ParticleSystems[(int)ParticleSystems.particleList.explosion].AddParticles(
+                    GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.Explosion].AddParticles(
                         dist, 1f);
-                    GameData.LEVEL.LevelData.ParticleSystems[(int)ParticleSystems.particleList.blood].AddParticles(
+                    GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.Blood].AddParticles(
                         dist, 1f);
-                    GameData.LEVEL.LevelData.ParticleSystems[(int)ParticleSystems.particleList.bloodBurst].AddParticles(
+                    GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.ClusterExplosion].AddParticles(
                         dist, 1f);
                     expCtr_ = 0;
                 }
@@ -502,7 +494,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.SpiderBoss
             if (this.smokeCtr_ > SMOKECD)
             {
                 smokeCtr_ = 0;
-                GameData.LEVEL.LevelData.ParticleSystems[(int)ParticleSystems.particleList.smokeDeath].AddParticles(
+                GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.SmokePlume].AddParticles(
                     position_, 3f, Color.Yellow);
             }
             else

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using ThirtySevenDaysToDie.Resources;
 using Microsoft.Xna.Framework.Graphics;
 using ThirtySevenDaysToDie.Objects.Components;
-using ThirtySevenDaysToDie.Objects.Weapons;
 using ThirtySevenDaysToDie.Objects.Bullets;
 
 namespace ThirtySevenDaysToDie.Objects.Bosses.SpiderBoss
@@ -54,7 +53,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.SpiderBoss
             SoundsResource.Play(SoundsList.MECHANICAL_DEATH, pos, 1);
             GameData.LEVEL.LevelData.ParticleSystems[1].AddParticles(pos, 0.7f);
             GameData.LEVEL.LevelData.ParticleSystems[2].AddParticles(pos, 0.7f);
-            GameData.LEVEL.LevelData.ParticleSystems[4].AddParticles(pos, .75f, ObjectColor == ObjectColor.RED ? (Color?)Color.Red : (Color?)Color.Blue);
+            GameData.LEVEL.LevelData.ParticleSystems[4].AddParticles(pos, .75f, ObjectColor == ObjectColor.red ? (Color?)Color.Red : (Color?)Color.Blue);
             GameData.LEVEL.LevelData.ParticleSystems[11].AddParticles(pos, 3);
         }
 
@@ -97,7 +96,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.SpiderBoss
                     {
                         // Red horns launch at +PI/4 and blue horns at -PI/4, so the two colours
                         // fire in opposite diagonals.
-                        torp.Initialize(color_, position_ + components_.GraphicsComponent.PositionOffset, color_ == ObjectColor.RED ? (float)Math.PI/4 : -(float)Math.PI / 4);
+                        torp.Initialize(color_, position_ + components_.GraphicsComponent.PositionOffset, color_ == ObjectColor.red ? (float)Math.PI/4 : -(float)Math.PI / 4);
                         torp.DAMAGE = TORPEDO_DAMAGE;
                         torp.ACTIVATION = TORPEDO_ACTIVATIONDELAY;
                     }

@@ -9,7 +9,6 @@ using Highscores2;
 using ThirtySevenDaysToDie.Objects.Effect_Objects;
 using ThirtySevenDaysToDie.Objects.Bullets;
 using ThirtySevenDaysToDie.Camera;
-using ThirtySevenDaysToDie.XMLSerialize.Objects_to_Serialize;
 
 namespace ThirtySevenDaysToDie.Objects.Bosses.TankBoss
 {
@@ -140,9 +139,9 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.TankBoss
 
         private void OnDamageHandler(Vector2 position)
         {
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticlesSystemTypes.blueExplosion].
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.SmallPixelExplosion].
                 AddParticles(position, 4 * size_, Color.Blue);
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticlesSystemTypes.hotWhiteSmoke].
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.ExplosionSmoke].
                 AddParticles(position, 0.5f, Color.Blue);
 
         }
@@ -253,9 +252,9 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.TankBoss
             SoundsResource.Play(SoundsList.BOMB, position_, 1);
 
             Vector2 pos = new Vector2(this.Components.GraphicsComponent.BoundingBox.X, this.Components.GraphicsComponent.BoundingBox.Y);
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticlesSystemTypes.hotExplosion].AddParticles(pos, 3 * size_);
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticlesSystemTypes.hotWhiteSmoke].AddParticles(pos, 3 * size_);
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticlesSystemTypes.whiteExplosion].AddParticles(position_, 4 * size_, Color.White);
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.Explosion].AddParticles(pos, 3 * size_);
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.ExplosionSmoke].AddParticles(pos, 3 * size_);
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.PixelExplosion].AddParticles(position_, 4 * size_, Color.White);
             ExplosionRing er = GameData.LEVEL.LevelData.ExplosionRings.AddObject();
             if (er != null)
             {
@@ -269,7 +268,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.TankBoss
             }
 
 
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticlesSystemTypes.staticPart].AddParticles(position_, 4);
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.PixelDust].AddParticles(position_, 4);
 
             // The boss's death deals one damage to every live ball in the level.
             if (GameData.LEVEL.LevelData.Balls != null)
@@ -318,9 +317,9 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.TankBoss
                     Color col = GlobalData.RND.Next(0, 2) == 0 ? Color.Blue : Color.White;
                     // Next's upper bound is exclusive, so the offsets range from -50 to 49.
                     Vector2 pos = new Vector2(position_.X + GlobalData.RND.Next(-50, 50), position_.Y + GlobalData.RND.Next(-50, 50));
-                    GameData.LEVEL.LevelData.ParticleSystems[(int)ParticlesSystemTypes.hotExplosion].AddParticles(pos, 1,col);
-                    GameData.LEVEL.LevelData.ParticleSystems[(int)ParticlesSystemTypes.hotWhiteSmoke].AddParticles(pos, 1, col);
-                    GameData.LEVEL.LevelData.ParticleSystems[(int)ParticlesSystemTypes.staticPart].AddParticles(position_, 4,
+                    GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.Explosion].AddParticles(pos, 1,col);
+                    GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.ExplosionSmoke].AddParticles(pos, 1, col);
+                    GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.PixelDust].AddParticles(position_, 4,
                         new Color(GlobalData.RND.Next(0, 255), 0, GlobalData.RND.Next(0, 255)));
                     expCtr_ = 0;
                 }

@@ -67,7 +67,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.TankBoss
 
         private void OnDamageHandler(Vector2 position)
         {
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticlesSystemTypes.blueExplosion].
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.SmallPixelExplosion].
                 AddParticles(position, 2f, Color.White);
 
         }
@@ -98,11 +98,11 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.TankBoss
         {
 
             Vector2 pos = new Vector2(this.Components.GraphicsComponent.BoundingBox.X, this.Components.GraphicsComponent.BoundingBox.Y);
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticlesSystemTypes.hotExplosion].AddParticles(pos, 0.5f*this.size_);
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticlesSystemTypes.hotWhiteSmoke].AddParticles(pos, 0.5f*this.size_);
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticlesSystemTypes.whiteExplosion].AddParticles(this.position_, 1.5f*this.size_,
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.Explosion].AddParticles(pos, 0.5f*this.size_);
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.ExplosionSmoke].AddParticles(pos, 0.5f*this.size_);
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.PixelExplosion].AddParticles(this.position_, 1.5f*this.size_,
                 (this.ObjectColor == ObjectColor.red ? Color.Red : Color.Blue));
-            GameData.LEVEL.LevelData.ParticleSystems[(int)ParticlesSystemTypes.staticPart].AddParticles(this.position_, 2f,
+            GameData.LEVEL.LevelData.ParticleSystems[(int)Particles.ParticleSystemSlot.PixelDust].AddParticles(this.position_, 2f,
                 (this.ObjectColor == ObjectColor.red ? Color.Red : Color.Blue));
             SoundsResource.Play(SoundsList.MECHANICAL_DEATH, this.position_, 1);
         }

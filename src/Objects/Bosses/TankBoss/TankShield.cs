@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using ThirtySevenDaysToDie.Resources;
 using Microsoft.Xna.Framework.Graphics;
 using ThirtySevenDaysToDie.Objects.Components;
-using ThirtySevenDaysToDie.Objects.Weapons;
 using ThirtySevenDaysToDie.Graphics;
 
 namespace ThirtySevenDaysToDie.Objects.Bosses.TankBoss
@@ -41,7 +40,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.TankBoss
 
         void TankShield_OnDeath(GameObject me, GameObject source)
         {
-            GameData.LEVEL.LevelData.ParticleSystems[9].AddParticles(position_, 2, ObjectColor == ObjectColor.RED ? (Color?)Color.Red : (Color?)Color.Blue);
+            GameData.LEVEL.LevelData.ParticleSystems[9].AddParticles(position_, 2, ObjectColor == ObjectColor.red ? (Color?)Color.Red : (Color?)Color.Blue);
             SoundsResource.Play(SoundsList.LIGHTNING_IN_SHIELDS, position_, 1);
         }
 
