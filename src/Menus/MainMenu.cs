@@ -214,7 +214,7 @@ namespace ThirtySevenDaysToDie.Menus
 
             public void Release()
             {
-                ParticlesResource.getInstance.ReleaseObject("PIXEL", Mogade.DataAccess.Data.DataType.UIElement);
+                ParticlesResource.getInstance.ReleaseObject("PIXEL", 1);
             }
             
         }

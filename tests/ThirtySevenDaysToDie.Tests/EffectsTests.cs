@@ -80,7 +80,10 @@ namespace ThirtySevenDaysToDie.Tests
         public void EachSlotNameReachesItsSystem()
         {
             RunningGame.Start();
+            // A level's objects need the level they belong to.
+            GameData.LEVEL = new ASLevel();
             LevelData data = new LevelData();
+            GameData.LEVEL = null;
             data.Reset();
             ParticleSystem[] systems = data.ParticleSystems;
 

@@ -18,17 +18,24 @@ namespace ThirtySevenDaysToDie.Tests
     /// </summary>
     public class MenuTests
     {
-        static readonly Lazy<global::ThirtySevenDaysToDie.ThirtySevenDaysToDie> game_ =
-            new Lazy<global::ThirtySevenDaysToDie.ThirtySevenDaysToDie>(() =>
-            {
-                var game = new global::ThirtySevenDaysToDie.ThirtySevenDaysToDie();
-                game.RunOneFrame();
-                return game;
-            });
+        static global::ThirtySevenDaysToDie.ThirtySevenDaysToDie game_;
+
+        /// <summary>
+        /// Starts the game once, from its output folder as it is run, unless another test has
+        /// already started one (the game keeps its state in statics).
+        /// </summary>
+        static void StartGame()
+        {
+            if (GlobalData.MenuManager != null)
+                return;
+            Environment.CurrentDirectory = AppContext.BaseDirectory;
+            game_ = new global::ThirtySevenDaysToDie.ThirtySevenDaysToDie();
+            game_.RunOneFrame();
+        }
 
         static MenuManager StartAtMainMenu()
         {
-            var unused = game_.Value;
+            StartGame();
             MessageBox.IsVisible = false;
             GlobalData.GlobalState = GlobalState.Menu;
             GlobalData.GameType = GameType.Single;

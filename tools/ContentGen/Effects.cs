@@ -6,41 +6,42 @@ using System.Text;
 namespace ContentGen
 {
 	/// <summary>
-	/// Pass-through effects in MonoGame's OpenGL effect format (MGFX version 10, profile 0 = GLSL).
-	/// Each has one technique with one pass whose GLSL pixel shader draws texture 0 times the
-	/// vertex colour, and declares every parameter the code sets, so Parameters["..."] finds it.
+	/// Pass-through effects in MonoGame's OpenGL effect format (MGFX version 10, profile 0 = GLSL),
+	/// each with one technique of one pass, declaring every parameter the code sets so that
+	/// Parameters["..."] finds it with the class and size the code's SetValue expects.
 	/// </summary>
 	public static class Effects
 	{
 		/// <summary>
-		/// Effect name and the parameters the code sets on it, as "name:type" with type float,
-		/// float2, float3, float4, float4x4 or texture.
+		/// Effect name, the parameters the code sets on it ("name:type", type float, float2,
+		/// float3, float4 or float4x4), and for an effect drawn without SpriteBatch its matrix and
+		/// colour parameters.
 		///
-		/// Effects used through SpriteBatch (Begin with the effect, or pass.Apply() after an
-		/// immediate Begin) get a pixel shader only, as XNA sprite effects were written: the pass
-		/// keeps SpriteBatch's own vertex shader and transform. An effect given a matrix parameter
-		/// named in VertexMatrix also gets a vertex shader that transforms positions by it.
+		/// Without a matrix the effect is a sprite effect, drawn through SpriteBatch (Begin with
+		/// the effect, or pass.Apply() after an immediate Begin): a pixel shader only, texture 0
+		/// times the vertex colour, as XNA sprite effects were written, so the pass keeps
+		/// SpriteBatch's own vertex shader and transform.
+		///
+		/// With a matrix (vertices drawn with DrawUserIndexedPrimitives) the pass has its own
+		/// vertex shader, position times the matrix, and fills with the colour parameter.
 		/// </summary>
-		static readonly (string Name, string Parameters)[] EffectList = new (string, string)[]
+		static readonly (string Name, string Parameters, string Matrix, string Colour)[] EffectList = new (string, string, string, string)[]
 		{
-			("HLSL/rays", "pixelSize:float2 Viewport:float2 strength:float center:float2 imageSize:float2 phase:float"),
-			("HLSL/textScroll", "Viewport:float2 limits:float2 border:float textColor:float4"),
-			("HLSL/LightningDraw", ""),
-			("HLSL/LightningGlow", ""),
-			("HLSL/lightup", "Position:float2 Intensity:float4 Radius:float Strength:float"),
+			// Resources/EffectsResource.cs, GamePlay/Dialog.cs
+			("HLSL/rays", "pixelSize:float2 Viewport:float2 strength:float center:float2 imageSize:float2 phase:float", null, null),
+			("HLSL/textScroll", "Viewport:float2 limits:float2 border:float textColor:float4", null, null),
+			// Graphics/PostProcessor.cs
+			("HLSL/lightup", "Position:float2 Intensity:float4 Radius:float Strength:float", null, null),
+			// Graphics/LightningBolt.cs
+			("HLSL/LightningDraw", "WorldViewProjection:float4x4 InteriorColor:float4 ExteriorColor:float4", "WorldViewProjection", "InteriorColor"),
+			("HLSL/LightningGlow", "WorldViewProjection:float4x4 ExteriorColor:float4 GlowIntensity:float", "WorldViewProjection", "ExteriorColor"),
 		};
-
-		/// <summary>
-		/// Matrix parameter names that, when an effect declares one, make its pass transform
-		/// positions in its own vertex shader (for effects drawn without SpriteBatch).
-		/// </summary>
-		static readonly string[] VertexMatrix = new string[] { };
 
 		public static void Write(string outDir)
 		{
 			foreach (var e in EffectList)
 			{
-				byte[] mgfx = Build(e.Parameters.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+				byte[] mgfx = Build(e.Parameters.Split(' ', StringSplitOptions.RemoveEmptyEntries), e.Matrix, e.Colour);
 				Xnb.Write(outDir, e.Name, new[] { Xnb.EffectReader }, w =>
 				{
 					w.Write7BitEncodedInt(1);
@@ -62,13 +63,14 @@ namespace ContentGen
 			public int Register;
 		}
 
-		static byte[] Build(string[] declarations)
+		static byte[] Build(string[] declarations, string matrix, string colour)
 		{
-			// "Texture" feeds sampler 0 (the texture SpriteBatch draws), as in SpriteEffect.
+			// Parameter 0, "Texture", feeds sampler 0 (the texture SpriteBatch draws), as in
+			// MonoGame's SpriteEffect. Each numeric parameter gets its own registers (vec4 rows)
+			// in the one constant buffer.
 			List<Parameter> parameters = new List<Parameter>();
 			parameters.Add(new Parameter { Name = "Texture", Class = ClassObject, Type = TypeTexture2D });
 			int registers = 0;
-			string matrix = null;
 			foreach (string declaration in declarations)
 			{
 				string[] parts = declaration.Split(':');
@@ -80,46 +82,38 @@ namespace ContentGen
 					case "float3": p.Class = ClassVector; p.Columns = 3; break;
 					case "float4": p.Class = ClassVector; p.Columns = 4; break;
 					case "float4x4": p.Class = ClassMatrix; p.Rows = 4; p.Columns = 4; break;
-					case "texture": p.Class = ClassObject; p.Type = TypeTexture2D; p.Rows = 0; p.Columns = 0; break;
 					default: throw new ArgumentException("unknown parameter type " + declaration);
 				}
-				if (p.Type == TypeSingle)
-				{
-					registers += p.Rows;
-				}
-				if (p.Class == ClassMatrix && Array.IndexOf(VertexMatrix, p.Name) >= 0)
-				{
-					matrix = p.Name;
-				}
+				registers += p.Rows;
 				parameters.Add(p);
 			}
+			registers = Math.Max(registers, 1);
 
 			MemoryStream stream = new MemoryStream();
 			BinaryWriter w = new BinaryWriter(stream, Encoding.UTF8);
 
-			// One constant buffer holding every numeric parameter, one register (vec4) per row.
+			// Constant buffers: name, size in bytes, (parameter index, byte offset) pairs.
 			w.Write(1);
-			w.Write("ps_uniforms_vec4");
-			w.Write((short)(Math.Max(registers, 1) * 16));
-			List<int> numeric = new List<int>();
-			for (int i = 0; i < parameters.Count; i++)
-			{
-				if (parameters[i].Type == TypeSingle) { numeric.Add(i); }
-			}
-			w.Write(numeric.Count);
-			foreach (int i in numeric)
+			w.Write("uniforms_vec4");
+			w.Write((short)(registers * 16));
+			w.Write(parameters.Count - 1);
+			for (int i = 1; i < parameters.Count; i++)
 			{
 				w.Write(i);
 				w.Write((ushort)(parameters[i].Register * 16));
 			}
 
-			// Shaders: the pixel shader, and a vertex shader when the effect transforms positions.
-			w.Write(matrix == null ? 1 : 2);
-			WriteShader(w, false, PixelShader(registers), new[] { ("ps_s0", 0) }, new byte[] { 0 }, null);
-			if (matrix != null)
+			// Shaders: 0 the pixel shader, 1 the vertex shader if any.
+			if (matrix == null)
 			{
-				WriteShader(w, true, VertexShader(parameters.Find(p => p.Name == matrix).Register, registers), new (string, int)[0], new byte[] { 0 },
-					new[] { ("vs_v0", 0), ("vs_v1", 1), ("vs_v2", 2) });
+				w.Write(1);
+				WriteShader(w, false, SpritePixelShader(registers), true, null);
+			}
+			else
+			{
+				w.Write(2);
+				WriteShader(w, false, ColourPixelShader(registers, parameters.Find(p => p.Name == colour).Register), false, null);
+				WriteShader(w, true, VertexShader(registers, parameters.Find(p => p.Name == matrix).Register), false, "vs_v0");
 			}
 
 			w.Write(parameters.Count);
@@ -138,14 +132,13 @@ namespace ContentGen
 				{
 					for (int i = 0; i < p.Rows * p.Columns; i++)
 					{
-						// A matrix starts as the identity.
-						w.Write(p.Class == ClassMatrix && i % 5 == 0 ? 1f : 0f);
+						w.Write(0f);
 					}
 				}
 			}
 
-			// One technique, one pass: vertex shader (or -1 to keep the current one), pixel
-			// shader, no blend, depth or rasterizer state of its own.
+			// One technique with one pass: vertex shader index (-1 keeps the current one), pixel
+			// shader index, and no blend, depth or rasterizer state of its own.
 			w.Write(1);
 			w.Write("Technique1");
 			w.Write(0);
@@ -162,8 +155,8 @@ namespace ContentGen
 			w.Flush();
 			byte[] body = stream.ToArray();
 
-			// Header: "MGFX", version 10, profile 0 (OpenGL), then a key MonoGame caches the
-			// effect by, which must differ between different effects.
+			// Header: "MGFX", version 10, profile 0 (OpenGL), and the key MonoGame caches the
+			// effect under, which must differ between different effects.
 			MemoryStream result = new MemoryStream();
 			BinaryWriter h = new BinaryWriter(result);
 			h.Write(0x5846474D);
@@ -176,76 +169,88 @@ namespace ContentGen
 		}
 
 		/// <summary>
-		/// isVertex, GLSL text, samplers (name, parameter index) on texture/sampler slot 0, 1, ...,
-		/// constant buffer indexes, vertex attributes (name, VertexElementUsage).
+		/// One shader: stage, GLSL text, sampler ps_s0 on texture slot 0 bound to parameter 0,
+		/// constant buffer 0, and for a vertex shader its position attribute.
 		/// </summary>
-		static void WriteShader(BinaryWriter w, bool isVertex, string glsl, (string Name, int Parameter)[] samplers, byte[] cbuffers, (string Name, int Usage)[] attributes)
+		static void WriteShader(BinaryWriter w, bool isVertex, string glsl, bool sampler, string positionAttribute)
 		{
 			byte[] code = Encoding.ASCII.GetBytes(glsl);
 			w.Write(isVertex);
 			w.Write(code.Length);
 			w.Write(code);
-			w.Write((byte)samplers.Length);
-			for (int i = 0; i < samplers.Length; i++)
+			if (sampler)
+			{
+				w.Write((byte)1);
+				w.Write((byte)0);
+				w.Write((byte)0);
+				w.Write((byte)0);
+				w.Write(false);
+				w.Write("ps_s0");
+				w.Write((byte)0);
+			}
+			else
 			{
 				w.Write((byte)0);
-				w.Write((byte)i);
-				w.Write((byte)i);
-				w.Write(false);
-				w.Write(samplers[i].Name);
-				w.Write((byte)samplers[i].Parameter);
 			}
-			w.Write((byte)cbuffers.Length);
-			w.Write(cbuffers);
-			attributes = attributes ?? new (string, int)[0];
-			w.Write((byte)attributes.Length);
-			foreach (var a in attributes)
+			w.Write((byte)1);
+			w.Write((byte)0);
+			if (positionAttribute != null)
 			{
-				w.Write(a.Name);
-				w.Write((byte)a.Usage);
+				w.Write((byte)1);
+				w.Write(positionAttribute);
+				w.Write((byte)0);
 				w.Write((byte)0);
 				w.Write((short)0);
+			}
+			else
+			{
+				w.Write((byte)0);
 			}
 		}
 
 		/// <summary>
-		/// The GLSL MonoGame's sprite pixel shader uses: texture 0 times the vertex colour. The
-		/// varyings match SpriteBatch's vertex shader.
+		/// MonoGame's sprite pixel shader: texture 0 times the vertex colour, with the varyings of
+		/// SpriteBatch's vertex shader.
 		/// </summary>
-		static string PixelShader(int registers)
+		static string SpritePixelShader(int registers)
 		{
 			return "#ifdef GL_ES\nprecision mediump float;\nprecision mediump int;\n#endif\n\n" +
-				"uniform vec4 ps_uniforms_vec4[" + Math.Max(registers, 1) + "];\n" +
-				"vec4 ps_r0;\n" +
+				"uniform vec4 uniforms_vec4[" + registers + "];\n" +
 				"uniform sampler2D ps_s0;\n" +
-				"varying vec4 vFrontColor;\n#define ps_v0 vFrontColor\n" +
-				"varying vec4 vTexCoord0;\n#define ps_t0 vTexCoord0\n" +
-				"#define ps_oC0 gl_FragColor\n\n" +
+				"varying vec4 vFrontColor;\n" +
+				"varying vec4 vTexCoord0;\n\n" +
 				"void main()\n{\n" +
-				"\tps_r0 = texture2D(ps_s0, ps_t0.xy);\n" +
-				"\tps_r0 = ps_r0 * ps_v0;\n" +
-				"\tps_oC0 = ps_r0;\n" +
+				"\tgl_FragColor = texture2D(ps_s0, vTexCoord0.xy) * vFrontColor;\n" +
 				"}\n";
 		}
 
 		/// <summary>
-		/// Position times the matrix starting at register, colour and texture coordinate passed
-		/// on, with MonoGame's posFixup for render target flips and the half-pixel offset.
+		/// Fills with the colour parameter at register.
 		/// </summary>
-		static string VertexShader(int register, int registers)
+		static string ColourPixelShader(int registers, int register)
+		{
+			return "#ifdef GL_ES\nprecision mediump float;\nprecision mediump int;\n#endif\n\n" +
+				"uniform vec4 uniforms_vec4[" + registers + "];\n\n" +
+				"void main()\n{\n" +
+				"\tgl_FragColor = uniforms_vec4[" + register + "];\n" +
+				"}\n";
+		}
+
+		/// <summary>
+		/// Position times the matrix at register (stored transposed, one column per register),
+		/// then MonoGame's posFixup for render target flips and the half-pixel offset.
+		/// </summary>
+		static string VertexShader(int registers, int register)
 		{
 			return "#ifdef GL_ES\nprecision highp float;\nprecision mediump int;\n#endif\n\n" +
-				"uniform vec4 ps_uniforms_vec4[" + Math.Max(registers, 1) + "];\n" +
+				"uniform vec4 uniforms_vec4[" + registers + "];\n" +
 				"uniform vec4 posFixup;\n" +
-				"attribute vec4 vs_v0;\nattribute vec4 vs_v1;\nattribute vec4 vs_v2;\n" +
-				"varying vec4 vFrontColor;\nvarying vec4 vTexCoord0;\n\n" +
+				"attribute vec4 vs_v0;\n\n" +
 				"void main()\n{\n" +
-				"\tgl_Position.x = dot(vs_v0, ps_uniforms_vec4[" + register + "]);\n" +
-				"\tgl_Position.y = dot(vs_v0, ps_uniforms_vec4[" + (register + 1) + "]);\n" +
-				"\tgl_Position.z = dot(vs_v0, ps_uniforms_vec4[" + (register + 2) + "]);\n" +
-				"\tgl_Position.w = dot(vs_v0, ps_uniforms_vec4[" + (register + 3) + "]);\n" +
-				"\tvFrontColor = vs_v1;\n" +
-				"\tvTexCoord0.xy = vs_v2.xy;\n" +
+				"\tgl_Position.x = dot(vs_v0, uniforms_vec4[" + register + "]);\n" +
+				"\tgl_Position.y = dot(vs_v0, uniforms_vec4[" + (register + 1) + "]);\n" +
+				"\tgl_Position.z = dot(vs_v0, uniforms_vec4[" + (register + 2) + "]);\n" +
+				"\tgl_Position.w = dot(vs_v0, uniforms_vec4[" + (register + 3) + "]);\n" +
 				"\tgl_Position.y = gl_Position.y * posFixup.y;\n" +
 				"\tgl_Position.xy += posFixup.zw * gl_Position.ww;\n" +
 				"\tgl_Position.z = gl_Position.z * 2.0 - gl_Position.w;\n" +
