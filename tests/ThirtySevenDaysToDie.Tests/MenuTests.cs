@@ -6,41 +6,61 @@ using Microsoft.Xna.Framework.Input;
 using ThirtySevenDaysToDie.Camera;
 using ThirtySevenDaysToDie.Levels;
 using ThirtySevenDaysToDie.Menus;
+using ThirtySevenDaysToDie.UI;
 using Xunit;
 using MessageBox = ThirtySevenDaysToDie.Menus.MessageBox;
 
 namespace ThirtySevenDaysToDie.Tests
 {
     /// <summary>
-    /// Menu navigation through the real menus and the real MenuManager of a game started headless
-    /// (one frame, so LoadContent has built the menus). Options are chosen the way a menu raises
-    /// them, through the menu's own OnChooseMenuOption event.
+    /// Menu navigation through the real menus and the real MenuManager of the game started headless
+    /// by GameDriver and brought to its main menu. Options are chosen the way a menu raises them,
+    /// through the menu's own OnChooseMenuOption event.
     /// </summary>
-    public class MenuTests
+    public class MenuTests : IDisposable
     {
-        static global::ThirtySevenDaysToDie.ThirtySevenDaysToDie game_;
+        static readonly MethodInfo runQueuedWork_ = typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Threading")
+            .GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static);
 
         /// <summary>
-        /// Starts the game once, from its output folder as it is run, unless another test has
-        /// already started one (the game keeps its state in statics).
+        /// If the game is still at its start, goes through it as a player does: A on pad one
+        /// leaves the intro, the menu content loads, and the sign-in prompt is answered with B
+        /// (play as guest). Then shows the main menu, whatever state earlier tests left.
         /// </summary>
-        static void StartGame()
-        {
-            if (GlobalData.MenuManager != null)
-                return;
-            Environment.CurrentDirectory = AppContext.BaseDirectory;
-            game_ = new global::ThirtySevenDaysToDie.ThirtySevenDaysToDie();
-            game_.RunOneFrame();
-        }
-
         static MenuManager StartAtMainMenu()
         {
-            StartGame();
+            GameDriver.Start();
+            if (UIData.MENU_BACKGROUND == null)
+            {
+                Assert.True(GameDriver.FramesUntil(() =>
+                {
+                    // The menu content loads on a thread whose texture work waits for the game's
+                    // own loop to run it (MonoGame's Threading.Run, after each frame).
+                    runQueuedWork_.Invoke(null, null);
+                    if (GlobalData.GlobalState == GlobalState.Intro)
+                        GameDriver.Press(Keys.Space);
+                    if (MessageBox.IsVisible)
+                        GameDriver.Press(Keys.Escape);
+                    return GlobalData.GlobalState == GlobalState.Menu && UIData.MENU_BACKGROUND != null && !MessageBox.IsVisible;
+                }, 1500));
+            }
             MessageBox.IsVisible = false;
             GlobalData.GlobalState = GlobalState.Menu;
             GlobalData.GameType = GameType.Single;
             GlobalData.MenuManager.SetActiveMenu("Main");
             return GlobalData.MenuManager;
+        }
+
+        /// <summary>
+        /// Leaves the game on the main menu for whatever runs next.
+        /// </summary>
+        public void Dispose()
+        {
+            MessageBox.IsVisible = false;
+            GlobalData.GlobalState = GlobalState.Menu;
+            GlobalData.GameType = GameType.Single;
+            if (GlobalData.MenuManager != null)
+                GlobalData.MenuManager.SetActiveMenu("Main");
         }
 
         /// <summary>
@@ -128,7 +148,6 @@ namespace ThirtySevenDaysToDie.Tests
         public void OptionsOpenedFromPauseReturnToPauseAndResumeGoesBackToPlay()
         {
             MenuManager mm = StartAtMainMenu();
-            GlobalData.GlobalState = GlobalState.Menu;
             mm.SetActiveMenu("Pause");
 
             Choose(mm, "Options");
