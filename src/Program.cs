@@ -1,6 +1,9 @@
 #region Using Directives
 
 using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Microsoft.Xna.Framework.Graphics;
 
 #endregion
 
@@ -35,6 +38,10 @@ namespace ThirtySevenDaysToDie
             {
                 // Any exception that escapes the game is shown in a separate crash window instead
                 // of ending the process. The game has already been disposed by the time this runs.
+                // MonoGame (DesktopGL) leaves the disposed game's GL context queued for deletion in the
+                // next game's loop, after SDL has closed that context's display, where deleting it
+                // kills the process; the stale handle is dropped so the crash window can run.
+                ((List<IntPtr>)typeof(GraphicsDevice).GetField("_disposeContexts", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
                 using (CrashDebugger cd = new CrashDebugger(e))
                 {
                     cd.Run();

@@ -164,6 +164,7 @@ namespace ThirtySevenDaysToDie.Levels
             {
                 LevelData.Mothership.OnDying += new GameObjectList<Mothership>.DeathHandler(Enemy_OnDying);
                 LevelData.Mothership.OnDeath += new GameObjectList<Mothership>.DeathHandler(Enemy_OnDeath);
+                LevelData.Mothership.GameObjects[0].OnPlayDialog += new GameObject.PlayDialogHandler(Boss_OnPlayDialog);
             }            
             
             if (LevelData.SpiderBoss != null)

@@ -19,6 +19,7 @@ namespace ThirtySevenDaysToDie.Tests
         public static global::ThirtySevenDaysToDie.ThirtySevenDaysToDie Game;
         static object platform_;
         static MethodInfo pump_;
+        static MethodInfo runUIThreadWork_;
         static List<Keys> keys_;
 
         public static global::ThirtySevenDaysToDie.ThirtySevenDaysToDie Start()
@@ -29,6 +30,7 @@ namespace ThirtySevenDaysToDie.Tests
             Game = new global::ThirtySevenDaysToDie.ThirtySevenDaysToDie();
             platform_ = typeof(Microsoft.Xna.Framework.Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
             pump_ = platform_.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance);
+            runUIThreadWork_ = typeof(Microsoft.Xna.Framework.Game).Assembly.GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static);
             keys_ = (List<Keys>)platform_.GetType().GetField("_keys", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(platform_);
             Frames(2);
             return Game;
@@ -40,6 +42,8 @@ namespace ThirtySevenDaysToDie.Tests
             {
                 pump_.Invoke(platform_, null);
                 Game.RunOneFrame();
+                // Graphics work that other threads (the game's content load) hand to this thread.
+                runUIThreadWork_.Invoke(null, null);
             }
         }
 

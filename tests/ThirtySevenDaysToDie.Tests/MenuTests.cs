@@ -23,14 +23,14 @@ namespace ThirtySevenDaysToDie.Tests
             .GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static);
 
         /// <summary>
-        /// If the game is still at its start, goes through it as a player does: A on pad one
-        /// leaves the intro, the menu content loads, and the sign-in prompt is answered with B
-        /// (play as guest). Then shows the main menu, whatever state earlier tests left.
+        /// If the game has not yet reached its menus, goes through its start as a player does: A on
+        /// pad one leaves the intro, the menu content loads, and the sign-in prompt is answered with
+        /// B (play as guest). Then shows the main menu, whatever state earlier tests left.
         /// </summary>
         static MenuManager StartAtMainMenu()
         {
             GameDriver.Start();
-            if (UIData.MENU_BACKGROUND == null)
+            if (UIData.MENU_BACKGROUND == null || GlobalData.GlobalState == GlobalState.Intro || GlobalData.GlobalState == GlobalState.Loading)
             {
                 Assert.True(GameDriver.FramesUntil(() =>
                 {
@@ -41,7 +41,9 @@ namespace ThirtySevenDaysToDie.Tests
                         GameDriver.Press(Keys.Space);
                     if (MessageBox.IsVisible)
                         GameDriver.Press(Keys.Escape);
-                    return GlobalData.GlobalState == GlobalState.Menu && UIData.MENU_BACKGROUND != null && !MessageBox.IsVisible;
+                    // Done at the main menu, or once a game that an earlier test started is past it.
+                    return UIData.MENU_BACKGROUND != null && !MessageBox.IsVisible &&
+                        (GlobalData.GlobalState == GlobalState.Menu || GlobalData.GameManager.LevelState != LevelState.LevelNone);
                 }, 1500));
             }
             MessageBox.IsVisible = false;
@@ -56,11 +58,12 @@ namespace ThirtySevenDaysToDie.Tests
         /// </summary>
         public void Dispose()
         {
+            if (UIData.MENU_BACKGROUND == null)
+                return;
             MessageBox.IsVisible = false;
             GlobalData.GlobalState = GlobalState.Menu;
             GlobalData.GameType = GameType.Single;
-            if (GlobalData.MenuManager != null)
-                GlobalData.MenuManager.SetActiveMenu("Main");
+            GlobalData.MenuManager.SetActiveMenu("Main");
         }
 
         /// <summary>

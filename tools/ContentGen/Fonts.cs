@@ -26,7 +26,7 @@ namespace ContentGen
 			("Fonts/GUIFont", 20),
 			("Fonts/MenuFontLarge", 28),
 			("Fonts/MenuFontSmall", 20),
-			("Fonts/TitleFont", 40),
+			("Fonts/TitleFont", 60),
 		};
 
 		public static void Write(string outDir, string contentDir)

@@ -152,6 +152,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.TankBoss
         /// </summary>
         public void Initialize(String name,Vector2 position, TankBossSetup setup)
         {
+            this.name_ = name;
             this.phase_ = GameObjectPhase.p1;
             this.setup_ = setup;
             switch (setup)
