@@ -19,9 +19,6 @@ namespace ThirtySevenDaysToDie.Tests
     /// </summary>
     public class MenuTests : IDisposable
     {
-        static readonly MethodInfo runQueuedWork_ = typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Threading")
-            .GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static);
-
         /// <summary>
         /// If the game has not yet reached its menus, goes through its start as a player does: A on
         /// pad one leaves the intro, the menu content loads, and the sign-in prompt is answered with
@@ -34,9 +31,6 @@ namespace ThirtySevenDaysToDie.Tests
             {
                 Assert.True(GameDriver.FramesUntil(() =>
                 {
-                    // The menu content loads on a thread whose texture work waits for the game's
-                    // own loop to run it (MonoGame's Threading.Run, after each frame).
-                    runQueuedWork_.Invoke(null, null);
                     if (GlobalData.GlobalState == GlobalState.Intro)
                         GameDriver.Press(Keys.Space);
                     if (MessageBox.IsVisible)
