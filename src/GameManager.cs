@@ -39,7 +39,7 @@ namespace ThirtySevenDaysToDie
 
         /// <summary>
         /// When set, every visible dialog is stopped on each Update, and the win screen moves on
-        /// once the fader is lightening, without an A press.
+        /// once the fader has cleared, without an A press.
         /// </summary>
         public bool autoNext_ = false; // all it does is autoskip the dialog
         private GameState gameState_ = GameState.GameNone;        
@@ -468,9 +468,9 @@ namespace ThirtySevenDaysToDie
                         // run and the fader lightens again.
                         if (GlobalData.Input[0].IsNewPress(Buttons.A) ||
                             ((GlobalData.Input[1].IsNewPress(Buttons.A) && GlobalData.GameType == GameType.Multiplayer)) ||
-                            (autoNext_ && Fader.Fade == Fader.FadeType.lighten))
+                            (autoNext_ && Fader.Fade == Fader.FadeType.clear))
                         {
-                            if (Fader.Fade == Fader.FadeType.lighten)
+                            if (Fader.Fade == Fader.FadeType.clear)
                             {
                                 SongsResource.StopImmediate();
                                 Fader.Fade = Fader.FadeType.darken;

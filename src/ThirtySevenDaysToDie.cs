@@ -39,6 +39,8 @@ namespace ThirtySevenDaysToDie {
 		/// either, the default device settings are kept.
 		/// </summary>
 		void GraphicsDeviceManager_PreparingDeviceSettings(object sender, PreparingDeviceSettingsEventArgs e) {
+			// Split screen draws each half in turn, so the back buffer must keep the first half.
+			e.GraphicsDeviceInformation.PresentationParameters.RenderTargetUsage = RenderTargetUsage.PreserveContents;
 			for (int ax = 0; ax < GraphicsAdapter.Adapters.Count; ++ax) {
 				if (GraphicsAdapter.Adapters[ax].IsProfileSupported(GraphicsProfile.HiDef)) {
 					e.GraphicsDeviceInformation.Adapter = GraphicsAdapter.Adapters[ax];

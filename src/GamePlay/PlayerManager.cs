@@ -30,6 +30,7 @@ namespace ThirtySevenDaysToDie.GamePlay
         PlayerData playerData_ = new PlayerData(new string[]{ "Guest", "" });
         StorageContainer container_ = null;
         int playerID_;
+        Action initializeA_;
         
         public static bool IsBuying = false;
         public static bool TryBuying = true;
@@ -99,7 +100,7 @@ namespace ThirtySevenDaysToDie.GamePlay
             switch (signInStage_)
             {
                 case SignInStage.initializing:
-                    BeginInitialize(LogicalGamer.GetLogicIndex(e.Gamer.PlayerIndex), null);
+                    BeginInitialize(LogicalGamer.GetLogicIndex(e.Gamer.PlayerIndex), initializeA_);
                     break;
                 case SignInStage.verifying:
                     Verify(playerID_);
@@ -224,6 +225,8 @@ namespace ThirtySevenDaysToDie.GamePlay
             {
 
                 signInStage_ = SignInStage.initializing;
+                // Kept for the sign-in event, which finishes this initialization.
+                initializeA_ = A;
                 Highscores2.Storage.StorageEnabled = false;
                 MessageBox.Show(string.Format("Player {0} sign in to enable game saving", playerID + 1), playerID);
 

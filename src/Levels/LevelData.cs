@@ -627,6 +627,7 @@ namespace ThirtySevenDaysToDie.Levels
 
         private void iCamera()
         {
+            Camera2D.CameraMode = CameraMode.SingleScreen;
             if (GlobalData.GameType != GameType.Multiplayer)
                 return;
 
@@ -636,7 +637,7 @@ namespace ThirtySevenDaysToDie.Levels
                 Dif.X = Math.Abs(Dif.X);
                 Dif.Y = Math.Abs(Dif.Y);
 
-                Camera2D.CameraMode = CameraMode.SingleScreen;
+                Camera2D.CameraMode = Camera2D.AlwaysSplitScreen ? CameraMode.SplitScreen : CameraMode.SingleScreen;
 
                 float zoom = Math.Min((GlobalData.ScreenSize.X - 2 * UIData.SAFEAREA.X) / Dif.X, (GlobalData.ScreenSize.Y - 2 * UIData.SAFEAREA.Y) / Dif.Y);
                 zoom = (float)Math.Log10(zoom + 1.5);
@@ -906,32 +907,17 @@ namespace ThirtySevenDaysToDie.Levels
                     Color.White);
                 batch.End();
             }
-            else if (cameraID == 1)
+            else
             {
+                // Split screen: each player camera shows its own half, left for player one.
+                Rectangle half = new Rectangle(cameraID * GraphicsData.FinalDrawRect.Width / 2, 0, GraphicsData.FinalDrawRect.Width / 2, GraphicsData.FinalDrawRect.Height);
                 batch.Begin(SpriteSortMode.Immediate, BlendState.Opaque);
-                batch.Draw(GraphicsData.FINAL_RT,
-                    GraphicsData.FinalDrawRect,
-                    Color.White);
+                batch.Draw(GraphicsData.FINAL_RT, half, half, Color.White);
                 batch.End();
 
                 batch.Begin(SpriteSortMode.Immediate, BlendState.Additive);
-                batch.Draw(GraphicsData.LIGHTING_RT,
-                    GraphicsData.FinalDrawRect,
-                    Color.White);
+                batch.Draw(GraphicsData.LIGHTING_RT, half, half, Color.White);
                 batch.End();
-
-                batch.Begin(SpriteSortMode.Immediate, BlendState.Opaque);
-                batch.Draw(GraphicsData.FINAL_RT,
-                    GraphicsData.FinalDrawRect,
-                    Color.White);
-                batch.End();
-
-                batch.Begin(SpriteSortMode.Immediate, BlendState.Additive);
-                batch.Draw(GraphicsData.LIGHTING_RT,
-                    GraphicsData.FinalDrawRect,
-                    Color.White);
-                batch.End();
-                //backgorund + lightning for every camera
             }
         }
 

@@ -76,6 +76,7 @@ namespace ThirtySevenDaysToDie.Menus
             menuOptions_.Add("Sound Vol: ", new MenuOption(new string[] { "SOUND_VOLUME", "100%" }, "Adjust in-game sound effects : Press Left/Right to adjust"));
             menuOptions_.Add("Safe Area", new MenuOption(new string[] { "SAFE_AREA" }, "Adjust viewable screen boundaries"));
             menuOptions_.Add("Select Storage", new MenuOption(new string[] { "SEL_STORAGE" }, "Save and load to a new location"));
+            menuOptions_.Add("Split Screen", new MenuOption(new string[] { "SPLITSCREEN" }, "Always split screen in multiplayer"));
             menuOptions_.Add("Back", new MenuOption(new string[] { "BACK_AND_SAVE" }, "Return to previous menu"));
 
             drawBackground_ = true;

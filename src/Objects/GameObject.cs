@@ -148,7 +148,7 @@ namespace ThirtySevenDaysToDie.Objects
 		}
 
         /// <summary>
-        /// Cycles none to blue to red. Red stays red.
+        /// Cycles none to blue, then blue and red in turn.
         /// </summary>
         public void Toggle_Color()
         {
@@ -156,6 +156,8 @@ namespace ThirtySevenDaysToDie.Objects
                 this.ObjectColor = ObjectColor.blue;
             else if (this.color_ == ObjectColor.blue)
                 this.ObjectColor = ObjectColor.red;
+            else if (this.color_ == ObjectColor.red)
+                this.ObjectColor = ObjectColor.blue;
         }
 		public void AddDialog(GameObjectPhase phase, Dialog dialog)
 		{
