@@ -79,7 +79,7 @@ namespace ThirtySevenDaysToDie.Tests
         [Fact]
         public void EachSlotNameReachesItsSystem()
         {
-            RunningGame.Start();
+            GameDriver.Start();
             // A level's objects need the level they belong to.
             GameData.LEVEL = new ASLevel();
             LevelData data = new LevelData();
@@ -146,24 +146,6 @@ namespace ThirtySevenDaysToDie.Tests
                 sprite.Update(Step(110));
             Assert.True(sprite.IsPlaying);
             Assert.Equal(1, sprite.CurrentFrameNumber);
-        }
-
-        /// <summary>
-        /// The real game, started once and stepped one frame, for the device, content and data
-        /// files a level needs; run from the output folder as the game is.
-        /// </summary>
-        static class RunningGame
-        {
-            static global::ThirtySevenDaysToDie.ThirtySevenDaysToDie game_;
-
-            public static void Start()
-            {
-                if (game_ != null)
-                    return;
-                Environment.CurrentDirectory = AppContext.BaseDirectory;
-                game_ = new global::ThirtySevenDaysToDie.ThirtySevenDaysToDie();
-                game_.RunOneFrame();
-            }
         }
     }
 }

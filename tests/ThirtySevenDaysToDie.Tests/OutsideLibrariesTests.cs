@@ -133,9 +133,10 @@ namespace ThirtySevenDaysToDie.Tests
             string root = Path.Combine(Path.GetTempPath(), "37days-hs-" + Guid.NewGuid());
             string oldRoot = Environment.GetEnvironmentVariable("XNA_STORAGE_ROOT");
             Environment.SetEnvironmentVariable("XNA_STORAGE_ROOT", root);
+            Storage oldStorage = Storage.Instance;
+            Game game = GameDriver.Start();
             try
             {
-                using (Game game = new Game())
                 {
                     Storage.Attach(game, true, "37 Days to Die Data").StartLoading();
                     Storage.Instance.Update(new GameTime());
@@ -161,6 +162,9 @@ namespace ThirtySevenDaysToDie.Tests
             }
             finally
             {
+                foreach (Storage storage in game.Components.OfType<Storage>().Where(c => c != oldStorage).ToArray())
+                    game.Components.Remove(storage);
+                Storage.Instance = oldStorage;
                 Environment.SetEnvironmentVariable("XNA_STORAGE_ROOT", oldRoot);
                 if (Directory.Exists(root))
                     Directory.Delete(root, true);

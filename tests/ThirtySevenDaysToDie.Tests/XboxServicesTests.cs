@@ -26,19 +26,18 @@ namespace ThirtySevenDaysToDie.Tests
             string oldRoot = Environment.GetEnvironmentVariable("XNA_STORAGE_ROOT");
             Highscores2.Storage oldStorage = GlobalData.Storage;
             Environment.SetEnvironmentVariable("XNA_STORAGE_ROOT", root);
+            Game game = GameDriver.Start();
             try
             {
-                using (Game game = new Game())
-                {
-                    GlobalData.Storage = Highscores2.Storage.Attach(game, true, CONTAINER);
-                    GlobalData.Storage.StartLoading();
-                    GlobalData.Storage.Update(new GameTime());
-                    body(root);
-                }
+                GlobalData.Storage = Highscores2.Storage.Attach(game, true, CONTAINER);
+                GlobalData.Storage.StartLoading();
+                GlobalData.Storage.Update(new GameTime());
+                body(root);
             }
             finally
             {
-                GlobalData.Storage = oldStorage;
+                game.Components.Remove(GlobalData.Storage);
+                GlobalData.Storage = Highscores2.Storage.Instance = oldStorage;
                 Environment.SetEnvironmentVariable("XNA_STORAGE_ROOT", oldRoot);
                 if (Directory.Exists(root))
                     Directory.Delete(root, true);
