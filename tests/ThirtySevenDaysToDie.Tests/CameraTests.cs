@@ -9,8 +9,21 @@ namespace ThirtySevenDaysToDie.Tests
     /// <summary>
     /// The camera outside a level (no level bounds to keep to).
     /// </summary>
-    public class CameraTests
+    public class CameraTests : IDisposable
     {
+        // Other tests leave a level loaded in the shared game: these run with none, and put it back.
+        readonly Levels.ASLevel level_ = GameData.LEVEL;
+
+        public CameraTests()
+        {
+            GameData.LEVEL = null;
+        }
+
+        public void Dispose()
+        {
+            GameData.LEVEL = level_;
+        }
+
         static void Near(Vector2 expected, Vector2 actual)
         {
             Assert.True(Vector2.Distance(expected, actual) < 0.01f, "expected " + expected + " got " + actual);
