@@ -124,7 +124,7 @@ namespace ThirtySevenDaysToDie.Menus
                     // Protect the selected item from null reference
                     if (selectedItem_ >= maxItems_)
                     {
-                        selectedItem_ = maxItems_;
+                        selectedItem_ = menuOptions_.Count - 1;
                     }
                 }
                 // Reset menu-option state
