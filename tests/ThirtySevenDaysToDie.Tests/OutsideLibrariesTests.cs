@@ -132,9 +132,9 @@ namespace ThirtySevenDaysToDie.Tests
         {
             string root = Path.Combine(Path.GetTempPath(), "37days-hs-" + Guid.NewGuid());
             string oldRoot = Environment.GetEnvironmentVariable("XNA_STORAGE_ROOT");
-            Environment.SetEnvironmentVariable("XNA_STORAGE_ROOT", root);
-            Storage oldStorage = Storage.Instance;
             Game game = GameDriver.Start();
+            Storage oldStorage = Storage.Instance;
+            Environment.SetEnvironmentVariable("XNA_STORAGE_ROOT", root);
             try
             {
                 {

@@ -289,10 +289,7 @@ namespace ThirtySevenDaysToDie.Tests
                 // Music: d-pad right raises the volume of the song playing.
                 Select("Music Vol: ");
                 SongsResource.Volume = 0.5f;
-                GameDriver.Hold(Keys.D4);
-                GameDriver.Frames(3);
-                GameDriver.Release(Keys.D4);
-                GameDriver.Frames(2);
+                HoldUntil(Keys.D4, () => SongsResource.Volume > 0.5f);
                 Assert.InRange(SongsResource.Volume, 0.51f, 0.9f);
                 Assert.Equal(SongsStatus.Active, SongsResource.Status);
                 Assert.Equal(SongsResource.Volume, MediaPlayer.Volume);
@@ -301,10 +298,7 @@ namespace ThirtySevenDaysToDie.Tests
                 Select("Sound Vol: ");
                 SoundsResource.Volume = 1f;
                 float loud = PlayedCueVolume();
-                GameDriver.Hold(Keys.D3);
-                GameDriver.Frames(3);
-                GameDriver.Release(Keys.D3);
-                GameDriver.Frames(2);
+                HoldUntil(Keys.D3, () => SoundsResource.Volume < 1f);
                 Assert.InRange(SoundsResource.Volume, 0.5f, 0.99f);
                 Assert.InRange(PlayedCueVolume(), loud * SoundsResource.Volume * 0.9f, loud * SoundsResource.Volume * 1.1f);
 
@@ -312,11 +306,7 @@ namespace ThirtySevenDaysToDie.Tests
                 Choose("Safe Area");
                 Assert.Equal("SafeArea", GlobalData.MenuManager.ActiveMenu.Name);
                 Rectangle edge = UIData.TSAEDGE_REC_LT;
-                GameDriver.Hold(Keys.D4);
-                GameDriver.Frames(3);
-                GameDriver.Release(Keys.D4);
-                GameDriver.Frames(2);
-                Assert.True(UIData.SAFEAREA.X > safeArea.X);
+                HoldUntil(Keys.D4, () => (int)UIData.SAFEAREA.X > (int)safeArea.X);
                 Assert.Equal((int)UIData.SAFEAREA.X, UIData.TSAEDGE_REC_LT.X);
                 Assert.True(UIData.TSAEDGE_REC_LT.X > edge.X);
 
@@ -345,6 +335,17 @@ namespace ThirtySevenDaysToDie.Tests
                 UIData.ResizeMenus();
                 UIData.ResizeUI();
             }
+        }
+
+        /// <summary>
+        /// Holds a key until the condition holds (a held d-pad steps a setting on each update).
+        /// </summary>
+        static void HoldUntil(Keys key, Func<bool> condition)
+        {
+            GameDriver.Hold(key);
+            Assert.True(GameDriver.FramesUntil(condition, 60));
+            GameDriver.Release(key);
+            GameDriver.Frames(2);
         }
 
         /// <summary>

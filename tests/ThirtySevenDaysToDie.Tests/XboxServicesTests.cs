@@ -24,9 +24,9 @@ namespace ThirtySevenDaysToDie.Tests
         {
             string root = Path.Combine(Path.GetTempPath(), "37days-saves-" + Guid.NewGuid());
             string oldRoot = Environment.GetEnvironmentVariable("XNA_STORAGE_ROOT");
+            Game game = GameDriver.Start();
             Highscores2.Storage oldStorage = GlobalData.Storage;
             Environment.SetEnvironmentVariable("XNA_STORAGE_ROOT", root);
-            Game game = GameDriver.Start();
             try
             {
                 GlobalData.Storage = Highscores2.Storage.Attach(game, true, CONTAINER);
