@@ -99,7 +99,8 @@ namespace ThirtySevenDaysToDie.Tests
         {
             Select(label);
             Menu menu = GlobalData.MenuManager.ActiveMenu;
-            Assert.True(GameDriver.FramesUntil(() => !(bool)loading_.GetValue(menu), 100));
+            // A row fades in each 200 ms: eight rows take about 110 frames.
+            Assert.True(GameDriver.FramesUntil(() => !(bool)loading_.GetValue(menu), 300));
             GameDriver.Press(Keys.Space);
         }
 
@@ -252,8 +253,8 @@ namespace ThirtySevenDaysToDie.Tests
             IList tabs = (IList)typeof(HighscoresViewer).GetField("sts_", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             Assert.Equal("Campaign Easy", typeof(ScoreTab).GetField("label_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tabs[0]));
             Assert.Contains(score, (Highscore[])typeof(ScoreTab).GetField("data_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tabs[0]));
-            GameDriver.Press(Keys.Escape);
-            Assert.False((bool)visible.GetValue(null));
+            // The viewer reads B once its tab has opened.
+            Assert.True(GameDriver.FramesUntil(() => { GameDriver.Press(Keys.Escape); return !(bool)visible.GetValue(null); }, 100));
             PressB();
 
             // Unlockables: Easy's image is open and shows, the others stay locked.

@@ -19,7 +19,8 @@ namespace ThirtySevenDaysToDie.Tests
     {
         public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections)
         {
-            return testCollections.OrderBy(c => c.DisplayName.EndsWith(".StartTests") ? 0 : 1);
+            // The rest by name, so every machine runs them in the same order.
+            return testCollections.OrderBy(c => c.DisplayName.EndsWith(".StartTests") ? 0 : 1).ThenBy(c => c.DisplayName, System.StringComparer.Ordinal);
         }
     }
 
