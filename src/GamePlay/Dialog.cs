@@ -478,7 +478,8 @@ namespace ThirtySevenDaysToDie.GamePlay
                         speech = null;
                         break;
                     case Speech.Status.deactive:
-                        if (next == null || (next != null && next.ID == (1 - id)))
+                        // The slot is given up only to a staged speech that may take it.
+                        if (next != null && next.ID != (1 - id))
                         {
                             // The character is remembered so that, if the same character returns
                             // here, the portrait appears at once (ShowInstant) rather than fading

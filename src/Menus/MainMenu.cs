@@ -28,7 +28,7 @@ namespace ThirtySevenDaysToDie.Menus
 
             title_ = "Main Menu";
 
-            // Keys are the on-screen labels. Update looks up "High Scores", "Buy Full Game" and
+            // Keys are the on-screen labels. Update looks up "High Scores", "Load Level", "Buy Full Game" and
             // "Exit" by these exact strings, so renaming a label means changing those lookups too.
             // Args[0] is the code that the choose handler tests.
             menuOptions_.Add("1 Player",
@@ -46,6 +46,10 @@ namespace ThirtySevenDaysToDie.Menus
                 new MenuOption(new String[] { "HOWTO" }, "Alien shooting for dummies!"));
 
             menuOptions_.Add("Credits", new MenuOption(new String[] { "CREDITS" }, "Check out the guys who made this cool game!"));
+
+            // The comics and level lists (ComicsMenu, LevelsMenu) lead back here.
+            menuOptions_.Add("Comics", new MenuOption(new String[] { "COMICS" }, "Watch the story scenes again"));
+            menuOptions_.Add("Load Level", new MenuOption(new String[] { "LEVELS" }, "Play any level of the game"));
 
             menuOptions_.Add("Exit", new MenuOption(new String[] { "EXIT" }, "Press this and your XBOX will detonate!"));
 
@@ -103,6 +107,7 @@ namespace ThirtySevenDaysToDie.Menus
             {
                 // This runs every frame, so the option stays disabled for the whole trial.
                 menuOptions_["High Scores"].MState = MenuOptionState.Disabled;
+                menuOptions_["Load Level"].MState = MenuOptionState.Disabled;
                 // The guard keeps the insert to once; adding a key that already exists would
                 // throw.
                 if (!menuOptions_.Keys.Contains("Buy Full Game"))
@@ -129,6 +134,7 @@ namespace ThirtySevenDaysToDie.Menus
                 }
                 // Reset menu-option state
                 menuOptions_["High Scores"].MState = MenuOptionState.Normal;
+                menuOptions_["Load Level"].MState = MenuOptionState.Normal;
             }
             #endregion
         }

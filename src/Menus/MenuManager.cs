@@ -288,6 +288,12 @@ namespace ThirtySevenDaysToDie.Menus
                 case "CREDITS":
                     Open("Credits");
                     break;
+                case "COMICS":
+                    Open("Comics");
+                    break;
+                case "LEVELS":
+                    Open("Levels");
+                    break;
                 case "SIGNIN1":
                     GlobalData.PlayerManager.BeginInitialize(0, null);
                     break;
