@@ -40,47 +40,19 @@ namespace ThirtySevenDaysToDie.Tests
         /// </summary>
         static LevelData PlayLevel(string name)
         {
-            GameDriver.Start();
-            Assert.True(GameDriver.FramesUntil(() =>
-            {
-                if (GlobalData.GlobalState == GlobalState.Intro)
-                    GameDriver.Press(Keys.Space);
-                if (MessageBox.IsVisible)
-                    GameDriver.Press(Keys.Escape);
-                return GlobalData.GlobalState != GlobalState.Intro && UIData.MENU_BACKGROUND != null && !MessageBox.IsVisible && !GameData.IsLoading;
-            }, 1500));
+            GameDriver.PastTheStart();
             GlobalData.GameType = GameType.Single;
             GlobalData.MenuManager.menu_OnChooseMenuOption(new MenuOption(new string[] { "LOADLEVEL", name }), 0);
             Assert.True(GameDriver.FramesUntil(() =>
             {
                 if (GlobalData.GlobalState == GlobalState.Loading && !GameData.IsLoading)
                     GameDriver.Press(Keys.Space);
-                CloseDialog();
+                GameDriver.CloseDialog();
                 return GlobalData.GlobalState == GlobalState.Game && GlobalData.GameManager.LevelState == LevelState.Running
                     && !UIManager.CountDown && GameData.LEVEL.LevelData.LevelTime > 1500;
             }, 4000));
             Assert.Equal(name, GlobalData.GameManager.LevelName);
             return GameData.LEVEL.LevelData;
-        }
-
-        static void CloseDialog()
-        {
-            if (DialogManager.IsVisible && GlobalData.GameManager.LevelState == LevelState.Pause && !UIManager.CountDown)
-                GameDriver.Press(Keys.Escape);
-        }
-
-        /// <summary>
-        /// Steps play until the condition holds, closing dialogs with B while it does not.
-        /// </summary>
-        static bool PlayUntil(Func<bool> condition, int maxFrames)
-        {
-            return GameDriver.FramesUntil(() =>
-            {
-                if (condition())
-                    return true;
-                CloseDialog();
-                return false;
-            }, maxFrames);
         }
 
         /// <summary>
@@ -91,7 +63,7 @@ namespace ThirtySevenDaysToDie.Tests
             Assert.NotNull(raised);
             Assert.True(GameDriver.FramesUntil(() => DialogManager.IsVisible, 120));
             Assert.Same(raised, DialogManager.ActiveDialog);
-            Assert.True(PlayUntil(() => !DialogManager.IsVisible && GlobalData.GameManager.LevelState == LevelState.Running, 600));
+            Assert.True(GameDriver.PlayUntil(() => !DialogManager.IsVisible && GlobalData.GameManager.LevelState == LevelState.Running, 600));
         }
 
         /// <summary>
@@ -135,17 +107,17 @@ namespace ThirtySevenDaysToDie.Tests
 
             foreach (GameObject part in boss.Shields.GameObjects.Concat<GameObject>(boss.Guns.GameObjects).Where(p => p.isAlive).ToList())
                 Shoot(part);
-            Assert.True(PlayUntil(() => boss.BossPhase == GameObjectPhase.p2, 60));
+            Assert.True(GameDriver.PlayUntil(() => boss.BossPhase == GameObjectPhase.p2, 60));
             SeeDialog(raised);
 
             // Phase two plants bombs and charges twice as often: the charge line is lit while a
             // bomb is planted, then the boss charges at CHARGESPEED / 50 per update.
             Assert.Equal(5000, boss.BOMBCD);
             Assert.Equal(1500, boss.BOMPLANTBCD);
-            Assert.True(PlayUntil(() => level.MegaBombs.Count > 0 && boss.MaxVelocity == boss.CHARGESPEED / 50, 1200));
+            Assert.True(GameDriver.PlayUntil(() => level.MegaBombs.Count > 0 && boss.MaxVelocity == boss.CHARGESPEED / 50, 1200));
 
             Shoot(boss);
-            Assert.True(PlayUntil(() => GlobalData.GameManager.LevelState == LevelState.Win, 900));
+            Assert.True(GameDriver.PlayUntil(() => GlobalData.GameManager.LevelState == LevelState.Win, 900));
             Assert.Equal(1, level.KILLS_TBS);
         }
 
@@ -165,19 +137,19 @@ namespace ThirtySevenDaysToDie.Tests
             Assert.Equal("spider-boss-song", Song());
 
             Shoot(boss.Shield);
-            Assert.True(PlayUntil(() => boss.BossPhase == GameObjectPhase.p2, 60));
+            Assert.True(GameDriver.PlayUntil(() => boss.BossPhase == GameObjectPhase.p2, 60));
             SeeDialog(raised);
             Assert.All(boss.Eyeballs.GameObjects, e => Assert.Equal(GameObjectPhase.p2, e.BossPhase));
-            Assert.True(PlayUntil(() => level.Webs.Count > 0 && level.Torpedos.Count > 0, 600));
+            Assert.True(GameDriver.PlayUntil(() => level.Webs.Count > 0 && level.Torpedos.Count > 0, 600));
 
             raised = null;
             foreach (GameObject part in boss.Eyeballs.GameObjects.Concat<GameObject>(boss.Horns.GameObjects).Where(p => p.isAlive).ToList())
                 Shoot(part);
-            Assert.True(PlayUntil(() => boss.BossPhase == GameObjectPhase.p3, 60));
+            Assert.True(GameDriver.PlayUntil(() => boss.BossPhase == GameObjectPhase.p3, 60));
             SeeDialog(raised);
 
             Shoot(boss);
-            Assert.True(PlayUntil(() => GlobalData.GameManager.LevelState == LevelState.Win, 900));
+            Assert.True(GameDriver.PlayUntil(() => GlobalData.GameManager.LevelState == LevelState.Win, 900));
             Assert.Contains("Forgotten", level.KILLNAMES);
         }
 
@@ -194,11 +166,11 @@ namespace ThirtySevenDaysToDie.Tests
             Assert.True(boss.Shield.isAlive);
             Assert.Equal(4, level.Gates.Count);
             Assert.Equal("mothershipsong", Song());
-            Assert.True(PlayUntil(() => level.Lasers.Any(l => l.Enabled), 300));
+            Assert.True(GameDriver.PlayUntil(() => level.Lasers.Any(l => l.Enabled), 300));
 
             // The level's goals send an Elite through each gate in turn; each one killed cuts a
             // link, and the fourth takes the shield down.
-            Assert.True(PlayUntil(() =>
+            Assert.True(GameDriver.PlayUntil(() =>
             {
                 foreach (GameObject elite in level.Elites.GameObjects.Where(e => e.isAlive && !e.isDying).ToList())
                     Shoot(elite);
@@ -214,13 +186,13 @@ namespace ThirtySevenDaysToDie.Tests
                     Shoot(gun);
             foreach (GameObject gun in boss.Body.Guns)
                 Shoot(gun);
-            Assert.True(PlayUntil(() => boss.BossPhase == GameObjectPhase.p3, 300));
+            Assert.True(GameDriver.PlayUntil(() => boss.BossPhase == GameObjectPhase.p3, 300));
             Assert.Equal(0, boss.Wings.Count);
             Assert.False(boss.Body.isAlive);
             SeeDialog(raised);
 
             Shoot(boss);
-            Assert.True(PlayUntil(() => GlobalData.GameManager.LevelState == LevelState.Win, 900));
+            Assert.True(GameDriver.PlayUntil(() => GlobalData.GameManager.LevelState == LevelState.Win, 900));
             Assert.Contains("Mothership", level.KILLNAMES);
         }
 

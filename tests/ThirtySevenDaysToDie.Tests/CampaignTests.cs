@@ -45,17 +45,7 @@ namespace ThirtySevenDaysToDie.Tests
         /// </summary>
         static void AtMainMenu()
         {
-            GameDriver.Start();
-            Assert.True(Until(() =>
-            {
-                if (GlobalData.GlobalState == GlobalState.Intro)
-                    Tap(Keys.Space);
-                if (MessageBox.IsVisible)
-                    Tap(Keys.Escape);
-                object loading = Field(null, typeof(LoadingScreen), "lssc_");
-                return (GlobalData.GlobalState == GlobalState.Menu || (loading != null && loading.GetType().Name != "LSIntroStateContext"))
-                    && !MessageBox.IsVisible && !GameData.IsLoading;
-            }, 1500));
+            GameDriver.PastTheStart();
             GlobalData.GameManager.LevelState = LevelState.LevelNone;
             GlobalData.GameType = GameType.Single;
             GlobalData.GlobalState = GlobalState.Menu;
@@ -64,23 +54,13 @@ namespace ThirtySevenDaysToDie.Tests
         }
 
         /// <summary>
-        /// Moves the active menu's selection with the d-pad down to the label and presses A.
+        /// Moves the active menu's selection with the d-pad down to the label and presses A; a
+        /// sign-in prompt on the way is answered as a guest.
         /// </summary>
         static void Choose(string label)
         {
-            Menu menu = ActiveMenu;
-            Assert.Contains(label, menu.MenuOptions.Keys);
-            Func<bool> ready = () => !MessageBox.IsVisible && !(bool)Field(menu, typeof(Menu), "loading_");
-            Assert.True(Until(() =>
-            {
-                // A sign-in prompt on the way is answered as a guest.
-                if (MessageBox.IsVisible)
-                    Tap(Keys.Escape);
-                else if (ready() && menu.MenuOptions.Keys.ElementAt((int)Field(menu, typeof(Menu), "selectedItem_")) != label)
-                    Tap(Keys.D2);
-                return ready() && menu.MenuOptions.Keys.ElementAt((int)Field(menu, typeof(Menu), "selectedItem_")) == label;
-            }, 300));
-            Tap(Keys.Space);
+            Assert.True(Until(() => { if (MessageBox.IsVisible) Tap(Keys.Escape); return !MessageBox.IsVisible; }, 300));
+            GameDriver.Choose(label);
         }
 
         /// <summary>

@@ -21,7 +21,6 @@ namespace ThirtySevenDaysToDie.Tests
     /// </summary>
     public class CoopSurvivalTests : IDisposable
     {
-        static readonly FieldInfo selected_ = typeof(Menu).GetField("selectedItem_", BindingFlags.NonPublic | BindingFlags.Instance);
         static readonly FieldInfo boxPlayer_ = typeof(MessageBox).GetField("playerID_", BindingFlags.NonPublic | BindingFlags.Static);
 
         /// <summary>
@@ -30,16 +29,7 @@ namespace ThirtySevenDaysToDie.Tests
         /// </summary>
         static void ToMainMenu()
         {
-            GameDriver.Start();
-            Assert.True(GameDriver.FramesUntil(() =>
-            {
-                if (GlobalData.GlobalState == GlobalState.Intro)
-                    GameDriver.Press(Keys.Space);
-                if (MessageBox.IsVisible)
-                    GameDriver.Press(Keys.Escape);
-                return GlobalData.GlobalState != GlobalState.Intro && UIData.MENU_BACKGROUND != null && !MessageBox.IsVisible;
-            }, 1500));
-            Assert.True(GameDriver.FramesUntil(() => !GameData.IsLoading, 600));
+            GameDriver.PastTheStart();
             GlobalData.MenuManager.menu_OnChooseMenuOption(new MenuOption(new string[] { "MAIN2" }), 0);
             GlobalData.GameType = GameType.Single;
             Fader.Fade = Fader.FadeType.clear;
@@ -61,21 +51,8 @@ namespace ThirtySevenDaysToDie.Tests
         /// </summary>
         static void ChooseWithPadOne(string label)
         {
-            Menu menu = SelectWithPadOne(label);
+            Menu menu = GameDriver.Select(label);
             Assert.True(GameDriver.FramesUntil(() => { GameDriver.Press(Keys.Space); return GlobalData.MenuManager.ActiveMenu != menu || MessageBox.IsVisible || GlobalData.GlobalState != GlobalState.Menu; }, 400));
-        }
-
-        static Menu SelectWithPadOne(string label)
-        {
-            Menu menu = GlobalData.MenuManager.ActiveMenu;
-            Assert.True(GameDriver.FramesUntil(() =>
-            {
-                if (menu.MenuOptions.Keys.ElementAt((int)selected_.GetValue(menu)) == label)
-                    return true;
-                GameDriver.Press(Keys.D2);
-                return false;
-            }, 400), "no " + label + " on " + menu.Name);
-            return menu;
         }
 
         /// <summary>
@@ -108,23 +85,9 @@ namespace ThirtySevenDaysToDie.Tests
                     GameDriver.Press(Keys.Space);
                     GameDriver.Press(Keys.N);
                 }
-                if (DialogManager.IsVisible && GlobalData.GameManager.LevelState == LevelState.Pause && !UIManager.CountDown)
-                    GameDriver.Press(Keys.Escape);
+                GameDriver.CloseDialog();
                 return GlobalData.GlobalState == GlobalState.Game && GlobalData.GameManager.LevelState == LevelState.Running && !DialogManager.IsVisible;
             }, 3000), GlobalData.GlobalState + " " + GlobalData.GameManager.LevelState + " " + GameData.IsLoading + " " + MessageBox.IsVisible + " " + DialogManager.IsVisible + " " + UIManager.CountDown + " " + Fader.Fade);
-        }
-
-        /// <summary>
-        /// Steps play until the condition holds, closing level dialogs with B as a player does.
-        /// </summary>
-        static bool PlayUntil(Func<bool> condition, int maxFrames)
-        {
-            return GameDriver.FramesUntil(() =>
-            {
-                if (DialogManager.IsVisible && GlobalData.GameManager.LevelState == LevelState.Pause && !UIManager.CountDown)
-                    GameDriver.Press(Keys.Escape);
-                return condition();
-            }, maxFrames);
         }
 
         static bool BothAlive()
@@ -158,7 +121,7 @@ namespace ThirtySevenDaysToDie.Tests
         static void LoseLastLife(Player p)
         {
             p.Lives = 1;
-            Assert.True(PlayUntil(() => p.isAlive && !p.isDying, 600));
+            Assert.True(GameDriver.PlayUntil(() => p.isAlive && !p.isDying, 600));
             p.Kill();
         }
 
@@ -227,13 +190,13 @@ namespace ThirtySevenDaysToDie.Tests
                 int before = saved();
                 Guide.SimulateTrialMode = false;
                 LoseLastLife(Players[0]);
-                Assert.True(PlayUntil(() => !Players[0].isAlive, 600), State());
+                Assert.True(GameDriver.PlayUntil(() => !Players[0].isAlive, 600), State());
                 Assert.Equal(LevelState.Running, GlobalData.GameManager.LevelState);
                 Assert.Equal("0", UIData.LIVES[0].ToString());
                 Assert.True(Players[1].Lives > 0);
                 Assert.Equal(Players[1].Lives.ToString(), UIData.LIVES[1].ToString());
                 LoseLastLife(Players[1]);
-                Assert.True(PlayUntil(() => GlobalData.GameManager.LevelState == LevelState.GameOver, 1200));
+                Assert.True(GameDriver.PlayUntil(() => GlobalData.GameManager.LevelState == LevelState.GameOver, 1200));
                 Assert.Equal(before + 1, saved());
             }
             finally
@@ -257,16 +220,16 @@ namespace ThirtySevenDaysToDie.Tests
             {
                 Camera2D.AlwaysSplitScreen = false;
                 StartCoopCampaign();
-                Assert.True(PlayUntil(() => BothAlive() && Camera2D.CameraMode == CameraMode.SingleScreen
+                Assert.True(GameDriver.PlayUntil(() => BothAlive() && Camera2D.CameraMode == CameraMode.SingleScreen
                     && GlobalData.Camera[2].TrackingBody == GameData.LEVEL.LevelData.CameraDummy, 600), State());
 
                 GlobalData.MenuManager.menu_OnChooseMenuOption(new MenuOption(new string[] { "SPLITSCREEN" }), 0);
-                Assert.True(PlayUntil(() => BothAlive() && Camera2D.CameraMode == CameraMode.SplitScreen, 600), State());
+                Assert.True(GameDriver.PlayUntil(() => BothAlive() && Camera2D.CameraMode == CameraMode.SplitScreen, 600), State());
                 Assert.Same(Players[0], GlobalData.Camera[0].TrackingBody);
                 Assert.Same(Players[1], GlobalData.Camera[1].TrackingBody);
 
                 LoseLastLife(Players[1]);
-                Assert.True(PlayUntil(() => !Players[1].isAlive, 600));
+                Assert.True(GameDriver.PlayUntil(() => !Players[1].isAlive, 600));
                 Assert.Equal(CameraMode.SingleScreen, Camera2D.CameraMode);
                 Assert.Same(Players[0], GlobalData.Camera[2].TrackingBody);
 
@@ -297,7 +260,7 @@ namespace ThirtySevenDaysToDie.Tests
             ChooseWithPadOne("1 Player");
             AnswerPromptsWithA();
             GameDriver.Frames(100);
-            SelectWithPadOne("Survival");
+            GameDriver.Select("Survival");
             GameDriver.Press(Keys.Space);
             Assert.Equal("OnePlayer", GlobalData.MenuManager.ActiveMenu.Name);
 
@@ -318,7 +281,7 @@ namespace ThirtySevenDaysToDie.Tests
 
                     // The arena plays on: three seconds of level time go by.
                     float start = GameData.LEVEL.LevelData.LevelTime;
-                    Assert.True(PlayUntil(() => GameData.LEVEL.LevelData.LevelTime > start + 3000, 600), State());
+                    Assert.True(GameDriver.PlayUntil(() => GameData.LEVEL.LevelData.LevelTime > start + 3000, 600), State());
                     Assert.Equal(GlobalState.Game, GlobalData.GlobalState);
 
                     GlobalData.MenuManager.menu_OnChooseMenuOption(new MenuOption(new string[] { "MAIN2" }), 0);
@@ -351,7 +314,7 @@ namespace ThirtySevenDaysToDie.Tests
 
                 p.Lives = 2;
                 p.Kill();
-                Assert.True(PlayUntil(() => p.isAlive && !p.isDying, 600));
+                Assert.True(GameDriver.PlayUntil(() => p.isAlive && !p.isDying, 600));
                 Assert.Equal(LevelState.Running, GlobalData.GameManager.LevelState);
                 Assert.Equal(1, p.Lives);
 
@@ -361,7 +324,7 @@ namespace ThirtySevenDaysToDie.Tests
                 Func<int> saved = () => Highscores2.Storage.Instance.QueryHighscores(null, "SURVIVOR2").Count(h => h.Score >= score);
                 int before = saved();
                 LoseLastLife(p);
-                Assert.True(PlayUntil(() => GlobalData.GameManager.LevelState == LevelState.GameOver, 1200));
+                Assert.True(GameDriver.PlayUntil(() => GlobalData.GameManager.LevelState == LevelState.GameOver, 1200));
                 Assert.Equal(before + 1, saved());
 
                 Assert.True(GlobalData.PlayerManager.PlayerData.Continues > 0);

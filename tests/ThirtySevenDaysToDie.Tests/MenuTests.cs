@@ -26,20 +26,7 @@ namespace ThirtySevenDaysToDie.Tests
         /// </summary>
         static MenuManager StartAtMainMenu()
         {
-            GameDriver.Start();
-            if (UIData.MENU_BACKGROUND == null || GlobalData.GlobalState == GlobalState.Intro || GlobalData.GlobalState == GlobalState.Loading)
-            {
-                Assert.True(GameDriver.FramesUntil(() =>
-                {
-                    if (GlobalData.GlobalState == GlobalState.Intro)
-                        GameDriver.Press(Keys.Space);
-                    if (MessageBox.IsVisible)
-                        GameDriver.Press(Keys.Escape);
-                    // Done at the main menu, or once a game that an earlier test started is past it.
-                    return UIData.MENU_BACKGROUND != null && !MessageBox.IsVisible &&
-                        (GlobalData.GlobalState == GlobalState.Menu || GlobalData.GameManager.LevelState != LevelState.LevelNone);
-                }, 1500));
-            }
+            GameDriver.PastTheStart();
             MessageBox.IsVisible = false;
             GlobalData.GlobalState = GlobalState.Menu;
             GlobalData.GameType = GameType.Single;

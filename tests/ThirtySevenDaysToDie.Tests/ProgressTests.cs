@@ -29,8 +29,6 @@ namespace ThirtySevenDaysToDie.Tests
     public class ProgressTests : IDisposable
     {
         const string CONTAINER = "37 Days to Die Data";
-        static readonly FieldInfo selected_ = typeof(Menu).GetField("selectedItem_", BindingFlags.NonPublic | BindingFlags.Instance);
-        static readonly FieldInfo loading_ = typeof(Menu).GetField("loading_", BindingFlags.NonPublic | BindingFlags.Instance);
 
         string root_;
         readonly string oldRoot_ = Environment.GetEnvironmentVariable("XNA_STORAGE_ROOT");
@@ -40,18 +38,7 @@ namespace ThirtySevenDaysToDie.Tests
         /// </summary>
         public ProgressTests()
         {
-            GameDriver.Start();
-            Assert.True(GameDriver.FramesUntil(() =>
-            {
-                if (GlobalData.GlobalState == GlobalState.Intro)
-                    GameDriver.Press(Keys.Space);
-                if (MessageBox.IsVisible)
-                    GameDriver.Press(Keys.Escape);
-                // The start-up load ends on the menu; a level may be loading from a test before.
-                return (GlobalData.GlobalState != GlobalState.Intro && GlobalData.GlobalState != GlobalState.Loading
-                    || GlobalData.GlobalState == GlobalState.Loading && GlobalData.GameManager.LevelName != "") && !MessageBox.IsVisible;
-            }, 1500));
-            Assert.True(GameDriver.FramesUntil(() => !GameData.IsLoading, 600));
+            GameDriver.PastTheStart();
             GlobalData.MenuManager.menu_OnChooseMenuOption(new MenuOption(new string[] { "MAIN2" }), 0);
             GlobalData.GameType = GameType.Single;
             GameDriver.Frames(2);
@@ -89,35 +76,6 @@ namespace ThirtySevenDaysToDie.Tests
         string SaveFile(string name)
         {
             return Path.Combine(root_, CONTAINER, name);
-        }
-
-        /// <summary>
-        /// Moves the selection with pad one's d-pad down (key 2) to the option and presses A once
-        /// the menu takes input (not while its options fade in).
-        /// </summary>
-        static void Choose(string label)
-        {
-            Select(label);
-            Menu menu = GlobalData.MenuManager.ActiveMenu;
-            // A row fades in each 200 ms: eight rows take about 110 frames.
-            Assert.True(GameDriver.FramesUntil(() => !(bool)loading_.GetValue(menu), 300));
-            GameDriver.Press(Keys.Space);
-        }
-
-        /// <summary>
-        /// Selects an option without choosing it.
-        /// </summary>
-        static void Select(string label)
-        {
-            Menu menu = GlobalData.MenuManager.ActiveMenu;
-            Assert.Contains(label, menu.MenuOptions.Keys);
-            Assert.True(GameDriver.FramesUntil(() =>
-            {
-                if (menu.MenuOptions.Keys.ElementAt((int)selected_.GetValue(menu)) == label)
-                    return true;
-                GameDriver.Press(Keys.D2);
-                return false;
-            }, 100), label);
         }
 
         /// <summary>
@@ -177,16 +135,16 @@ namespace ThirtySevenDaysToDie.Tests
             string save = SaveFile(PlayerManager.CreateFileName(new[] { PlayerOne.Gamertag }));
 
             // In the trial Load Game stays closed.
-            Choose("1 Player");
+            GameDriver.Choose("1 Player");
             GameDriver.Frames(2);
             Assert.Equal(MenuOptionState.Disabled, GlobalData.MenuManager.ActiveMenu.MenuOptions["Load Game"].MState);
             PressB();
 
             Guide.SimulateTrialMode = false;
             PlayerManager.TryBuying = true;
-            Choose("1 Player");
-            Choose("New Campaign");
-            Choose("Easy");
+            GameDriver.Choose("1 Player");
+            GameDriver.Choose("New Campaign");
+            GameDriver.Choose("Easy");
             // Arena_1 is won; the next level, Arena_2_tankBoss, is Easy's checkpoint: reaching it
             // saves the campaign.
             Autopilot(() => File.Exists(save) && File.ReadAllText(save).Contains("<Checkpoint>1</Checkpoint>"), 1500);
@@ -202,11 +160,11 @@ namespace ThirtySevenDaysToDie.Tests
             object left = GameData.LEVEL;
 
             // 1 Player, Load Game lists the save; choosing it continues at the checkpoint level.
-            Choose("1 Player");
-            Choose("Load Game");
+            GameDriver.Choose("1 Player");
+            GameDriver.Choose("Load Game");
             Assert.Equal("Checkpoints", GlobalData.MenuManager.ActiveMenu.Name);
             Assert.Equal(new[] { PlayerOne.Gamertag, "Back" }, GlobalData.MenuManager.ActiveMenu.MenuOptions.Keys);
-            Choose(PlayerOne.Gamertag);
+            GameDriver.Choose(PlayerOne.Gamertag);
             Autopilot(() => GameData.LEVEL != null && GameData.LEVEL != left && !GameData.IsLoading, 1500);
             Assert.Equal("Arena_2_tankBoss", GlobalData.GameManager.LevelName);
             Assert.Equal(Difficulty.Easy, GlobalData.GameManager.Difficulty);
@@ -226,9 +184,9 @@ namespace ThirtySevenDaysToDie.Tests
             players.PlayerData.Checkpoint = 3;
             Assert.True(players.Save());
 
-            Choose("1 Player");
-            Choose("Load Game");
-            Choose(PlayerOne.Gamertag);
+            GameDriver.Choose("1 Player");
+            GameDriver.Choose("Load Game");
+            GameDriver.Choose(PlayerOne.Gamertag);
             Autopilot(() => GlobalData.GlobalState == GlobalState.Menu && GlobalData.MenuManager.ActiveMenu.Name == "Credits", 2000);
 
             // The game's end: the score is saved in Easy's table, with the level reached, and
@@ -245,9 +203,9 @@ namespace ThirtySevenDaysToDie.Tests
             Assert.False(progress.UnlockNormal || progress.UnlockHard);
 
             // High Scores shows the new entry in the Campaign Easy table; B closes it.
-            Choose("Thanks for playing!");
-            Choose("High Scores");
-            Choose("Show Highscores");
+            GameDriver.Choose("Thanks for playing!");
+            GameDriver.Choose("High Scores");
+            GameDriver.Choose("Show Highscores");
             FieldInfo visible = typeof(HighscoresViewer).GetField("visible_", BindingFlags.NonPublic | BindingFlags.Static);
             Assert.True((bool)visible.GetValue(null));
             IList tabs = (IList)typeof(HighscoresViewer).GetField("sts_", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
@@ -258,15 +216,15 @@ namespace ThirtySevenDaysToDie.Tests
             PressB();
 
             // Unlockables: Easy's image is open and shows, the others stay locked.
-            Choose("Unlockables");
+            GameDriver.Choose("Unlockables");
             Menu unlockables = GlobalData.MenuManager.ActiveMenu;
             FieldInfo display = typeof(UnlockableMenu).GetField("uD_", BindingFlags.NonPublic | BindingFlags.Instance);
             Assert.Equal(MenuOptionState.Normal, unlockables.MenuOptions["Julie"].MState);
             Assert.Equal(MenuOptionState.Locked, unlockables.MenuOptions["Kim"].MState);
             Assert.Equal(MenuOptionState.Locked, unlockables.MenuOptions["Kim and Julie"].MState);
-            Choose("Kim");
+            GameDriver.Choose("Kim");
             Assert.Null(display.GetValue(unlockables));
-            Choose("Julie");
+            GameDriver.Choose("Julie");
             Assert.NotNull(display.GetValue(unlockables));
             GameDriver.Press(Keys.Escape);
             Assert.Null(display.GetValue(unlockables));
@@ -279,16 +237,16 @@ namespace ThirtySevenDaysToDie.Tests
             Vector2 safeArea = UIData.SAFEAREA;
             try
             {
-                Choose("Options");
+                GameDriver.Choose("Options");
                 // Storage chosen again: the device is now the new folder.
                 root_ = Path.Combine(Path.GetTempPath(), "37days-progress-" + Guid.NewGuid());
                 Environment.SetEnvironmentVariable("XNA_STORAGE_ROOT", root_);
-                Select("Select Storage");
+                GameDriver.Select("Select Storage");
                 GameDriver.Press(Keys.Space);
                 Assert.True(Directory.Exists(Path.Combine(root_, CONTAINER)));
 
                 // Music: d-pad right raises the volume of the song playing.
-                Select("Music Vol: ");
+                GameDriver.Select("Music Vol: ");
                 SongsResource.Volume = 0.5f;
                 HoldUntil(Keys.D4, () => SongsResource.Volume > 0.5f);
                 Assert.InRange(SongsResource.Volume, 0.51f, 0.9f);
@@ -296,7 +254,7 @@ namespace ThirtySevenDaysToDie.Tests
                 Assert.Equal(SongsResource.Volume, MediaPlayer.Volume);
 
                 // Sound: d-pad left lowers the XACT volume, so a cue plays quieter.
-                Select("Sound Vol: ");
+                GameDriver.Select("Sound Vol: ");
                 SoundsResource.Volume = 1f;
                 float loud = PlayedCueVolume();
                 HoldUntil(Keys.D3, () => SoundsResource.Volume < 1f);
@@ -304,7 +262,7 @@ namespace ThirtySevenDaysToDie.Tests
                 Assert.InRange(PlayedCueVolume(), loud * SoundsResource.Volume * 0.9f, loud * SoundsResource.Volume * 1.1f);
 
                 // Safe area: d-pad right on X moves the edges inward.
-                Choose("Safe Area");
+                GameDriver.Choose("Safe Area");
                 Assert.Equal("SafeArea", GlobalData.MenuManager.ActiveMenu.Name);
                 Rectangle edge = UIData.TSAEDGE_REC_LT;
                 HoldUntil(Keys.D4, () => (int)UIData.SAFEAREA.X > (int)safeArea.X);
@@ -312,8 +270,8 @@ namespace ThirtySevenDaysToDie.Tests
                 Assert.True(UIData.TSAEDGE_REC_LT.X > edge.X);
 
                 // Back from each menu saves; the file is in the folder selected above.
-                Choose("Back");
-                Choose("Back");
+                GameDriver.Choose("Back");
+                GameDriver.Choose("Back");
                 Assert.Equal("Main", GlobalData.MenuManager.ActiveMenu.Name);
                 GameSettings saved;
                 using (Stream s = File.OpenRead(SaveFile("GameSettings.xml")))
@@ -370,7 +328,7 @@ namespace ThirtySevenDaysToDie.Tests
         {
             FieldInfo overlay = typeof(MainMenu).GetField("hD_", BindingFlags.NonPublic | BindingFlags.Instance);
             Menu main = GlobalData.MenuManager.ActiveMenu;
-            Choose("How to Play");
+            GameDriver.Choose("How to Play");
             Assert.NotNull(overlay.GetValue(main));
             Assert.True(Menu.IsInputLocked);
 
@@ -379,7 +337,7 @@ namespace ThirtySevenDaysToDie.Tests
             Assert.False(Menu.IsInputLocked);
             Assert.Same(main, GlobalData.MenuManager.ActiveMenu);
 
-            Choose("Credits");
+            GameDriver.Choose("Credits");
             Assert.Equal("Credits", GlobalData.MenuManager.ActiveMenu.Name);
             PressB();
             Assert.Same(main, GlobalData.MenuManager.ActiveMenu);
@@ -401,8 +359,8 @@ namespace ThirtySevenDaysToDie.Tests
                 Assert.Equal("Guest", UIData.MAINPLAYERNAMES[0]);
 
                 // 1 Player, Sign In, A on the prompt: a local profile signs in and its name shows.
-                Choose("1 Player");
-                Choose("Sign In");
+                GameDriver.Choose("1 Player");
+                GameDriver.Choose("Sign In");
                 Answer(Keys.Space);
                 Assert.NotNull(PlayerOne);
                 Assert.False(PlayerOne.IsGuest);
@@ -411,7 +369,7 @@ namespace ThirtySevenDaysToDie.Tests
                 PressB();
 
                 // Buy Full Game opens the marketplace (no prompt) and the game stays a trial.
-                Choose("Buy Full Game");
+                GameDriver.Choose("Buy Full Game");
                 GameDriver.Frames(2);
                 Assert.False(MessageBox.IsVisible);
                 Assert.True(Guide.IsTrialMode);
