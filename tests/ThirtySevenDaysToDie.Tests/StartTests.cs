@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -52,6 +55,23 @@ namespace ThirtySevenDaysToDie.Tests
             Assert.NotNull(UIData.MENU_BACKGROUND);
             Assert.Equal("Main", GlobalData.MenuManager.ActiveMenu.Name);
             Assert.Equal("Guest", UIData.MAINPLAYERNAMES[0]);
+        }
+
+        /// <summary>
+        /// Job 1 as the README starts it: `dotnet run --project src` runs the game in the folder
+        /// its build file names, which must be the output folder that holds the game and the
+        /// Common_Content it reads with relative paths.
+        /// </summary>
+        [Fact]
+        public void DotnetRunStartsTheGameInItsOutputFolder()
+        {
+            string project = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../src/ThirtySevenDaysToDie.csproj"));
+            string configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
+            Process msbuild = Process.Start(new ProcessStartInfo("dotnet", $"msbuild \"{project}\" -p:Configuration={configuration} -getProperty:RunWorkingDirectory") { RedirectStandardOutput = true });
+            string folder = msbuild.StandardOutput.ReadToEnd().Trim();
+            msbuild.WaitForExit();
+            Assert.True(File.Exists(Path.Combine(folder, "ThirtySevenDaysToDie.dll")), folder);
+            Assert.True(Directory.Exists(Path.Combine(folder, "Common_Content", "Levels")), folder);
         }
     }
 }
