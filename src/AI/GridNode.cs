@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -96,10 +97,10 @@ namespace ThirtySevenDaysToDie.AI
             else 
             {
                 int x, y;
-                // Each coordinate is truncated to int before dividing, and the min is divided on
-                // its own. This matches the sizing in Initialize.
-                x = (int)position.X / WIDTH - (int)MIN.X / WIDTH;
-                y = (int)position.Y / HEIGHT - (int)MIN.Y / HEIGHT;
+                // The offset from the min is divided and truncated, and kept within the cells
+                // sized in Initialize.
+                x = Math.Min((int)((position.X - MIN.X) / WIDTH), nodes.GetUpperBound(0));
+                y = Math.Min((int)((position.Y - MIN.Y) / HEIGHT), nodes.GetUpperBound(1));
                 return nodes[x, y];
             }
         }
