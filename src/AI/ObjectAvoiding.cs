@@ -99,6 +99,9 @@ namespace ThirtySevenDaysToDie.AI
                 Add_Open(tempNode);
             }
 
+            if (farNode == null)
+                return path_;
+
             path_.Setup(StartNode_, farNode);
             for (; farNode.Parent != null; farNode = farNode.Parent)
                 path_.AddNode(farNode);
