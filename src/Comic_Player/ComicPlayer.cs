@@ -277,13 +277,14 @@ namespace ThirtySevenDaysToDie.Comic_Player
 				if (!isDone)
 				{
 					startTime = op.StartTime;
-					// PointIDs are matched against positions in the reversed list, so the point
-					// with the highest ID reads its start time and values from another element.
-					if (op.PointID == co.ObjectPath.Count() - 1)
+					// PointIDs are matched against positions in the reversed list, so on a path of
+					// several points the point with the highest ID reads its start time and values
+					// from another element.
+					if (op.PointID == co.ObjectPath.Count() - 1 && co.ObjectPath.Count() > 1)
 						startTime = co.ObjectPath.ElementAt(co.ObjectPath.Count() - op.PointID).StartTime;
 					if (startTime <= setTime)
 					{
-						if (op.PointID < co.ObjectPath.Count() - 1)
+						if (op.PointID < co.ObjectPath.Count() - 1 || co.ObjectPath.Count() == 1)
 						{
 							startingPosition = op.Position;
 							startingRotation = op.Rotation;
@@ -301,7 +302,7 @@ namespace ThirtySevenDaysToDie.Comic_Player
 						elapsed = (float)(setTime.TotalSeconds - startTime.TotalSeconds);
 						
 						po = op;
-						if (op.PointID == co.ObjectPath.Count() - 1)
+						if (op.PointID == co.ObjectPath.Count() - 1 && co.ObjectPath.Count() > 1)
 							po = co.ObjectPath.ElementAt(co.ObjectPath.Count() - op.PointID);
 						else
 							po = co.ObjectPath.ElementAt(co.ObjectPath.Count() - op.PointID - 1);
@@ -325,7 +326,7 @@ namespace ThirtySevenDaysToDie.Comic_Player
 						targetPosition = op.Position;
 						targetRotation = op.Rotation;
 						targetTime = op.StartTime;
-						if (op.PointID == co.ObjectPath.Count() - 1)
+						if (op.PointID == co.ObjectPath.Count() - 1 && co.ObjectPath.Count() > 1)
 							targetTime = co.ObjectPath.ElementAt(co.ObjectPath.Count() - op.PointID).StartTime;
 					}
 				}
@@ -354,11 +355,11 @@ namespace ThirtySevenDaysToDie.Comic_Player
 				if (!isDone)
 				{
 					startTime = zp.StartTime;
-					if (zp.PointID == theComic.GetFrame(currentFrameID).ZoomPath.Count() - 1)
+					if (zp.PointID == theComic.GetFrame(currentFrameID).ZoomPath.Count() - 1 && theComic.GetFrame(currentFrameID).ZoomPath.Count() > 1)
 						startTime = theComic.GetFrame(currentFrameID).ZoomPath.ElementAt(theComic.GetFrame(currentFrameID).ZoomPath.Count() - zp.PointID).StartTime;
 					if (startTime <= setTime)
 					{
-						if (zp.PointID < theComic.GetFrame(currentFrameID).ZoomPath.Count() - 1)
+						if (zp.PointID < theComic.GetFrame(currentFrameID).ZoomPath.Count() - 1 || theComic.GetFrame(currentFrameID).ZoomPath.Count() == 1)
 						{
 							startingWindow = zp.Window;
 						}
@@ -371,7 +372,7 @@ namespace ThirtySevenDaysToDie.Comic_Player
 						elapsed = (float)(setTime.TotalSeconds - startTime.TotalSeconds);
 						
 						zo = zp;
-						if (zp.PointID == theComic.GetFrame(currentFrameID).ZoomPath.Count() - 1)
+						if (zp.PointID == theComic.GetFrame(currentFrameID).ZoomPath.Count() - 1 && theComic.GetFrame(currentFrameID).ZoomPath.Count() > 1)
 							zo = theComic.GetFrame(currentFrameID).ZoomPath.ElementAt(theComic.GetFrame(currentFrameID).ZoomPath.Count() - zp.PointID);
 						else
 							zo = theComic.GetFrame(currentFrameID).ZoomPath.ElementAt(theComic.GetFrame(currentFrameID).ZoomPath.Count() - zp.PointID - 1);
@@ -397,7 +398,7 @@ namespace ThirtySevenDaysToDie.Comic_Player
 					{
 						targetWindow = zp.Window;
 						targetTime = zp.StartTime;
-						if (zp.PointID == theComic.GetFrame(currentFrameID).ZoomPath.Count() - 1)
+						if (zp.PointID == theComic.GetFrame(currentFrameID).ZoomPath.Count() - 1 && theComic.GetFrame(currentFrameID).ZoomPath.Count() > 1)
 							targetTime = theComic.GetFrame(currentFrameID).ZoomPath.ElementAt(theComic.GetFrame(currentFrameID).ZoomPath.Count() - zp.PointID).StartTime;
 					}
 				}
