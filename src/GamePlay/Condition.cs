@@ -189,9 +189,8 @@ namespace ThirtySevenDaysToDie.GamePlay
                             OnUpdate();
                         else if (conditionMessage_.Contains("$ctr"))
                             OnUpdate();
-                        // Uses the same comparison as EnemiesAliveSatisfied but sets Failed
-                        // instead.
-                        if (GameData.LEVEL.LevelData.EnemyCount() <= ctr_)
+                        // Sets Failed once fewer enemies than the counter remain on screen.
+                        if (GameData.LEVEL.LevelData.EnemyCount() < ctr_)
                             status_ = ConditionStatus.Failed;
                     }
                     break;
