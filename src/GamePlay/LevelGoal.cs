@@ -204,21 +204,22 @@ namespace ThirtySevenDaysToDie.GamePlay
                 toDelete_.RemoveAt(0);
 
                 // The order is dropped once it is empty or the remaining nodes already report
-                // satisfied; otherwise it stays and currentOrder_ still advances below.
+                // satisfied; otherwise it stays and currentOrder_ is kept.
                 if (conditions_[currentOrder_].Count == 0 || Satisfied())
                 {
                     conditions_.Remove(currentOrder_);
-                }
-                
-                if (conditions_.Count == 0)
-                {
-                    // OnWin has no null check; message_ holds the message of the last satisfied
-                    // node.
-                    OnWin(message_);
-                }
-                else
-                {
-                    UpdateCurrentOrder();
+                    toDelete_.Clear();
+
+                    if (conditions_.Count == 0)
+                    {
+                        // OnWin has no null check; message_ holds the message of the last satisfied
+                        // node.
+                        OnWin(message_);
+                    }
+                    else
+                    {
+                        UpdateCurrentOrder();
+                    }
                 }
             }
 
