@@ -497,8 +497,9 @@ namespace ThirtySevenDaysToDie.GamePlay
                 }
                 catch (Exception)
                 {
-                    CloseStream(stream);
+                    stream.Close();
                     container_.DeleteFile(fileName);
+                    container_.Dispose();
                     gp = CreateNewGP();
                 }
                 container_.Dispose();
@@ -611,7 +612,7 @@ namespace ThirtySevenDaysToDie.GamePlay
             catch (Exception)
             {
                 if (stream != null)
-                    CloseStream(stream);
+                    stream.Close();
                 container_.DeleteFile(fileName);
                 container_.Dispose();
                 this.CreateNew(playerNames);
