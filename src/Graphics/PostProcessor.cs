@@ -10,6 +10,7 @@ namespace ThirtySevenDaysToDie.Graphics {
     public class PostProcessor {
         private GraphicsDevice GraphicsDevice;
         private RenderTarget2D rtLightup_;
+        private RenderTarget2D rtLightupSwap_;
         private ExplosionA[] explosions_;
 
         public PostProcessor(ExplosionA[] explosions, GraphicsDevice graphicsDevice) {
@@ -18,6 +19,7 @@ namespace ThirtySevenDaysToDie.Graphics {
             // Sized from the viewport at construction time. A later viewport change does not
             // resize it.
             this.rtLightup_ = new RenderTarget2D(this.GraphicsDevice, this.GraphicsDevice.Viewport.Width, this.GraphicsDevice.Viewport.Height);
+            this.rtLightupSwap_ = new RenderTarget2D(this.GraphicsDevice, this.GraphicsDevice.Viewport.Width, this.GraphicsDevice.Viewport.Height);
         }
 
         /// <summary>
@@ -38,8 +40,11 @@ namespace ThirtySevenDaysToDie.Graphics {
             spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.Opaque);
             spriteBatch.Draw(texture, Vector2.Zero, Color.White);
             spriteBatch.End();
+            RenderTarget2D current = this.rtLightup_;
             foreach (ExplosionA e in this.explosions_) {
                 if (e.isAlive) {
+                    RenderTarget2D next = current == this.rtLightup_ ? this.rtLightupSwap_ : this.rtLightup_;
+                    this.GraphicsDevice.SetRenderTarget(next);
                     // The shader works in screen space. The world position goes through the camera
                     // and is divided by the screen size to give 0..1 coordinates.
                     Vector2 u = Vector2.Transform(e.Position, GlobalData.Camera[cameraID].CameraMatrix);
@@ -49,15 +54,16 @@ namespace ThirtySevenDaysToDie.Graphics {
                     EffectsResource.LightupEffect.Parameters["Strength"].SetValue(e.Strength);
                     spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.Opaque);
                     EffectsResource.LightupEffect.Techniques[0].Passes[0].Apply();
-                    spriteBatch.Draw(texture, Vector2.Zero, Color.White);
+                    spriteBatch.Draw(current, Vector2.Zero, Color.White);
                     spriteBatch.End();
+                    current = next;
                 }
             }
 
             // The target must be unbound before its contents can be sampled as a texture by the
             // caller.
             this.GraphicsDevice.SetRenderTarget(null);
-            return this.rtLightup_;
+            return current;
         }
 
         /// <summary>
