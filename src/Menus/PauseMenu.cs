@@ -157,6 +157,7 @@ namespace ThirtySevenDaysToDie.Menus
                     if ((GlobalData.Input[i].IsNewPress(Buttons.B)))
                     {
                         OnClose(this, null);
+                        break;
                     }
                 }
 
