@@ -242,7 +242,10 @@ namespace ThirtySevenDaysToDie.Menus
                     // OnClose is raised without a null check, so a handler must be attached before
                     // Update runs.
                     if (GlobalData.Input[i].IsNewPress(Buttons.B))
+                    {
                         OnClose(this, null);
+                        break;
+                    }
                 }
             }
 
