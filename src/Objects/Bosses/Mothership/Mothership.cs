@@ -676,11 +676,12 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.Mothership
             if (this.phase_ == GameObjectPhase.p1)
             {
                 this.laser_[1].Setup(segment1);
+                this.line1[1] = this.segment1[0];
 
                 foreach (Player_Object.Player player in GameData.LEVEL.LevelData.Players.GameObjects)
                 {
-                        // The hit test uses the full 2000 px line1, not the segment cut short at
-                        // the border, so a player behind a border on that line is still killed.
+                        // The hit test uses line1 cut short at the nearest border, so a player
+                        // behind a border on that line is not killed.
                         if (GlobalFunctions.FindIntersectionLineAABB(player.Components.PhysicsComponent.BoundingBox, this.line1, ref vector2) && !player.Indestructable)
                         {                            
                             player.Kill();
@@ -690,6 +691,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.Mothership
             else if (this.phase_ == GameObjectPhase.p3)
             {
                 this.laser_[4].Setup(segment1);
+                this.line1[1] = this.segment1[0];
                 foreach (Player_Object.Player player in GameData.LEVEL.LevelData.Players.GameObjects)
                 {
                         // In phase 3 each beam kills only players of its own colour: the first
@@ -700,6 +702,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.Mothership
                         }
                 }
                 this.laser_[7].Setup(segment2);
+                this.line2[1] = this.segment2[0];
                 foreach (Player_Object.Player player in GameData.LEVEL.LevelData.Players.GameObjects)
                 {
                         if (GlobalFunctions.FindIntersectionLineAABB(player.Components.PhysicsComponent.BoundingBox, this.line2, ref vector2) && !player.Indestructable && player.ObjectColor == ObjectColor.blue)
