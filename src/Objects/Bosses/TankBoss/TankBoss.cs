@@ -449,7 +449,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.TankBoss
                                         // Number of lit segments minus one, from progress through
                                         // the plant time; e.g. 1500 of 3000 ms gives 5 - 1 = 4,
                                         // lighting segments 0 to 4.
-                                        int col = ((int)(((float)this.bombCd_ / (float)this.BOMPLANTBCD)*(float)this.chargeGC_.Length))-1;
+                                        int col = Math.Min(((int)(((float)this.bombCd_ / (float)this.BOMPLANTBCD)*(float)this.chargeGC_.Length))-1, this.chargeGC_.Length - 1);
                                         for (int i = 0; i <= col; i++)
                                         {
                                             this.chargeGC_[i].Enabled = true;
