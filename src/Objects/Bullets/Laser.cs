@@ -54,7 +54,7 @@ namespace ThirtySevenDaysToDie.Objects.Bullets
             lightning_.Update(time);
             // Fades in by step_ each update. With step 1 the fade takes 255 updates; with step 10
             // it takes 26. Math.Min keeps the byte from wrapping past 255.
-            if (opacity_ < 255) { opacity_ = (byte)Math.Min(255, opacity_ + step_); }
+            if (smooth_ && opacity_ < 255) { opacity_ = (byte)Math.Min(255, opacity_ + step_); }
             else { opacity_ = 255; }
         }
 
