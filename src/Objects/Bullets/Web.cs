@@ -56,22 +56,23 @@ namespace ThirtySevenDaysToDie.Objects.Bullets
         }
 
         /// <summary>
-        /// The targeted overload leaves FLYDURATION as it was, so a timer set by an earlier launch
-        /// still limits the flight.
+        /// The targeted overload restores the default FLYDURATION, so a timer set by an earlier
+        /// launch does not limit the flight.
         /// </summary>
         public void Initialize(ObjectColor color, Vector2 position, Vector2 targetPosition, float rotation)
         {
             targetPosition_ = targetPosition;
+            FLYDURATION = 3000;
             Initialize(color, position, rotation);
         }
 
         /// <summary>
-        /// The timed overload keeps the old targetPosition_. If that target is still near the spawn
-        /// point, the web can settle at once.
+        /// The timed overload moves targetPosition_ out of reach, so only the timer settles the web.
         /// </summary>
         public void Initialize(ObjectColor color, Vector2 position, int timer, float rotation)
         {
             FLYDURATION = timer;
+            targetPosition_ = new Vector2(float.PositiveInfinity, float.PositiveInfinity);
             Initialize(color, position, rotation);
         }
 
