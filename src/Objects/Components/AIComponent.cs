@@ -354,10 +354,11 @@ namespace ThirtySevenDaysToDie.Objects.Components
         
         private bool Chase()
         {
-            // Clears any previous path first, so a failed chase leaves the next fallback to set
+            // Clears a previous chase path first, so a failed chase leaves the next fallback to set
             // path_.
+            if (isChasing_)
+                path_ = null;
             isChasing_ = false;            
-            path_ = null;
 
             if (chasePriorityList_.Count == 0)
                 return false;
@@ -432,10 +433,14 @@ namespace ThirtySevenDaysToDie.Objects.Components
                         if (freePathTracing_.Count > 0)
                         {
                             // Re-adding a looping route needs a free tracer; with none free the
-                            // route stays first and is retried forever by the recursion.
+                            // route stays first and no traced path is used this update.
                             AddPath(pathTracing_[0]);
                             freePathTracing_.Enqueue(pathTracing_[0]);
                             pathTracing_.RemoveAt(0);
+                        }
+                        else
+                        {
+                            return false;
                         }
 
                     }
