@@ -127,7 +127,7 @@ namespace ThirtySevenDaysToDie.Objects.Components
             float height = System.Math.Abs(Vector2.Distance(point1, point2));
             boundingBox_.Height = (int)height;
             Vector2 toTarget = point1 - point2;
-            rotation_ = (float)System.Math.Tan(toTarget.X / toTarget.Y);
+            rotation_ = (float)System.Math.Atan2(toTarget.X, -toTarget.Y);
 
             positionOffset_ = new Vector2(0.0f, height / 2);
             Vector2 position = point1 + Vector2.Transform(positionOffset_, Matrix.CreateRotationZ(rotation_));
