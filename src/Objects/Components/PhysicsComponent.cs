@@ -153,8 +153,8 @@ namespace ThirtySevenDaysToDie.Objects.Components
             }
             if (followRotation_)
             {
-                // Height is taken from Width, so the test box is always square.
-                testRec.Width = boundingBox_.Width; testRec.Height = boundingBox_.Width; testRec.X = boundingBox_.X; testRec.Y = boundingBox_.Y;
+                // The test box copies the bounding box size and corner.
+                testRec.Width = boundingBox_.Width; testRec.Height = boundingBox_.Height; testRec.X = boundingBox_.X; testRec.Y = boundingBox_.Y;
                 if (AI && velocity_ > 0.0f)
                 {
                     displacementStep = Vector2.Zero;
