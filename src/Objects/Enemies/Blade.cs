@@ -94,6 +94,12 @@ namespace ThirtySevenDaysToDie.Objects.Enemies
             this.Components.AIComponent.Initialize(true, TargetSelection.Random);
             hp_ = hpMax_;
             isAlive_ = true;
+            this.ObjectColor = ObjectColor.blue;
+            this.Components.GraphicsComponent.AnimatingSprite.CurrentAnimation = "big";
+            this.Components.GraphicsComponent.AnimatingSprite.FrameCounter = 0;
+            this.Components.GraphicsComponent.AnimatingSprite.StartAnimation();
+            this.Components.PhysicsComponent.MaxVelocity = 150;
+            this.Components.PhysicsComponent.Acceleration_Factor = 150;
             // Restarts the spawn effect at the new position, with no colour tint.
             ResetSpawnEffect(spawnGC_, ObjectColor.none, this.position_, this.rotation_);
             base.Initialize();
