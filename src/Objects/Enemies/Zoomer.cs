@@ -252,7 +252,8 @@ namespace ThirtySevenDaysToDie.Objects.Enemies
             {
                 if (this.components_.AIComponent.Target != null)
                 {
-                    SoundsResource.Play(SoundsList.ZOOMERS_CHARGE, this.position_, 1f);
+                    if (ctr_ == 0)
+                        SoundsResource.Play(SoundsList.ZOOMERS_CHARGE, this.position_, 1f);
                     Vector2 dummyNormal;  // Solo para usar el preset de Rotation
                     float dummyAngle;
                     // Points from the target toward this object, so the rotation formula below
