@@ -258,8 +258,8 @@ namespace ThirtySevenDaysToDie.Objects
 		/// <param name="source">The killer object - often this is the projectile, but it can be any other GameObject</param>
 		public void TakeDamage(int hp, GameObject source)
 		{
-			// Dead monsters stay dead - calm it down!
-			if (!isAlive_)
+			// Dead and dying monsters stay dead - calm it down!
+			if (!isAlive_ || dying_)
 				return;
 			
 			// The object takes miserable damage!
