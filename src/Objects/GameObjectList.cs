@@ -22,8 +22,7 @@ namespace ThirtySevenDaysToDie.Objects
         public readonly int MAX_COLOR = 50;
 
         /// <summary>
-        /// Leaves both arrays null; only the explicit cast operator uses this and fills them
-        /// itself.
+        /// Leaves both arrays null; whoever uses this must fill them itself.
         /// </summary>
         public GameObjectList()
         {
@@ -91,6 +90,8 @@ namespace ThirtySevenDaysToDie.Objects
         public event DeathHandler OnDeath;
         private void obj_OnDeath(GameObject me, GameObject src)
         {
+            if (!freeObjects_.Contains((T)me))
+                freeObjects_.Enqueue((T)me);
             OnDeath(me, src);
         }
         public event DeathHandler OnDying;
@@ -109,7 +110,7 @@ namespace ThirtySevenDaysToDie.Objects
                     obj.Update(time);
                     // An object that died during its own update goes back to the free queue here,
                     // so it can be reused.
-                    if (!obj.isAlive)
+                    if (!obj.isAlive && !freeObjects_.Contains(obj))
                         freeObjects_.Enqueue(obj);
                 }
             }
@@ -164,16 +165,17 @@ namespace ThirtySevenDaysToDie.Objects
         #region [ operator casting to GameObjectList<GameObject> ]
         public static explicit operator GameObjectList<GameObject>(GameObjectList<T> g)
         {
-            // Builds a new list over the same objects, but with every slot queued as free and
+            // Builds a new list over the same objects, with the same slots queued as free and
             // without death-event forwarding.
-            GameObjectList<GameObject> n = new GameObjectList<GameObject>();
+            GameObjectList<GameObject> n = new GameObjectList<GameObject>(g.MAX_OBJECTS);
             n.gameObjects_ = new GameObject[g.MAX_OBJECTS];
             n.freeObjects_ = new Queue<GameObject>(g.MAX_OBJECTS);
 
             for (int i = 0; i < g.MAX_OBJECTS; i++)
             {
                 n.gameObjects_[i] = (GameObject)g.gameObjects_[i];
-                n.freeObjects_.Enqueue(n.gameObjects_[i]);
+                if (g.freeObjects_.Contains(g.gameObjects_[i]))
+                    n.freeObjects_.Enqueue(n.gameObjects_[i]);
             }
             return n;
         }
