@@ -292,6 +292,7 @@ namespace ThirtySevenDaysToDie
                         }
                     }
                 }
+                selectedItem_ = (int)MathHelper.Clamp((float)selectedItem_, 0, data_.Length - 1);
                 // The data length check covers an empty table, where selectedItem_ would have no
                 // entry to show.
                 if (GlobalData.Input[i].IsNewPress(Buttons.A) && data_.Length > 0)
