@@ -80,6 +80,7 @@ namespace ThirtySevenDaysToDie.Storyline
 				// handler throws.
 				OnComplete(null, null);
                 SongsResource.StopImmediate();
+				return;
 			}
 			
 			if (controlsTimer > 0) { controlsTimer--; }
