@@ -163,7 +163,7 @@ namespace ThirtySevenDaysToDie {
 			GlobalData.Camera = new Camera2D[3];
 			// Split-screen cameras each cover half the width at full height: at 1280x720, 640x720
 			// views centered at x 320 and 960.
-			if (GlobalData.ScreenSize.X == 1280) {
+			{
 				GlobalData.Camera[2] = new Camera2D(GlobalData.ScreenSize, new Vector2(GlobalData.ScreenSize.X / 2, GlobalData.ScreenSize.Y / 2));
 				GlobalData.Camera[0] = new Camera2D(new Vector2(GlobalData.ScreenSize.X / 2, GlobalData.ScreenSize.Y), new Vector2(GlobalData.ScreenSize.X * 1 / 4, GlobalData.ScreenSize.Y / 2));
 				GlobalData.Camera[1] = new Camera2D(new Vector2(GlobalData.ScreenSize.X / 2, GlobalData.ScreenSize.Y), new Vector2(GlobalData.ScreenSize.X * 3 / 4, GlobalData.ScreenSize.Y / 2));
