@@ -367,6 +367,19 @@ namespace ThirtySevenDaysToDie.Tests
                 Assert.Equal("brains", won);
                 Assert.Null(lost);
 
+                // An order is left only when all its goals are met.
+                won = null;
+                goal = new LevelGoal();
+                goal.OnWin += m => won = m;
+                goal.OnUpdate += m => { };
+                goal.AddCondition(new Condition(ConditionType.KillCountSatisfied, "Main", 0) { Counter = 2, Message = "wave" }, 0);
+                goal.AddCondition(new Condition(ConditionType.RescueSatisfied, "Side", 0) { Counter = 1, Message = "rescue" }, 0);
+                run();
+                Assert.Null(won);
+                GameData.LEVEL.LevelData.RESCUES = 1;
+                run();
+                Assert.Equal("rescue", won);
+
                 goal = new LevelGoal();
                 goal.OnLose += m => lost = m;
                 goal.OnUpdate += m => { };
@@ -397,6 +410,11 @@ namespace ThirtySevenDaysToDie.Tests
             GameData.LEVEL.Enemy_OnDying(eye, Level.Bombs.GameObjects[0]);
             Assert.Equal(score + eye.SCORE * 3 + eye.SCORE / 2 * 3, P1.Score);
             Assert.Equal(P1.Score, Level.SCORE);
+            // A dying enemy hit again is not scored again.
+            eye.TakeDamage(eye.HPMax, Level.PlayerProjectiles.GameObjects[0]);
+            score = P1.Score;
+            eye.TakeDamage(1, Level.PlayerProjectiles.GameObjects[0]);
+            Assert.Equal(score, P1.Score);
 
             int lives = P1.Lives;
             P1.Kill();

@@ -185,6 +185,22 @@ namespace ThirtySevenDaysToDie.Tests
                 Assert.Equal(Players[1].Score.ToString(), UIData.SCORE[1].ToString());
                 Assert.True(GameData.LEVEL.LevelData.SCORE >= 300);
 
+                // B on both pads in one frame closes the pause menu's How to Play once.
+                Assert.True(GameDriver.PlayUntil(() => BothAlive(), 600), State());
+                GameDriver.Press(Keys.Tab);
+                Assert.Equal("Pause", GlobalData.MenuManager.ActiveMenu.Name);
+                GameDriver.Choose("How to Play");
+                Assert.True(Menu.IsInputLocked);
+                GameDriver.Hold(Keys.Escape);
+                GameDriver.Hold(Keys.M);
+                GameDriver.Frames(4);
+                GameDriver.Release(Keys.Escape);
+                GameDriver.Release(Keys.M);
+                GameDriver.Frames(4);
+                Assert.False(Menu.IsInputLocked);
+                GameDriver.Press(Keys.Escape);
+                Assert.Equal(GlobalState.Game, GlobalData.GlobalState);
+
                 // Both out of lives: the game is lost and the score saved under both names.
                 Func<int> saved = () => Highscores2.Storage.Instance.QueryHighscores(tag1 + " & " + tag2, "STORY Easy").Count(h => h.Score >= 300);
                 int before = saved();
