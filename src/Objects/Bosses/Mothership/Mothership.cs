@@ -593,51 +593,51 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.Mothership
             this.intersectionsLen = 0;            
             // The ray is cast 2000 px out along laserRotation_ and then cut short at the nearest
             // live border it crosses. If it crosses no border it keeps its full 2000 px length.
-            Vector2 vector = this.position_ + Vector2.Transform(new Vector2(2000, 0), Matrix.CreateRotationZ(this.laserRotation_));
+            Vector2 rayEnd = this.position_ + Vector2.Transform(new Vector2(2000, 0), Matrix.CreateRotationZ(this.laserRotation_));
             this.line1[0] = this.position_;
-            this.line1[1] = vector;            
-            Vector2 vector2 = vector;
+            this.line1[1] = rayEnd;            
+            Vector2 hitPoint = rayEnd;
 
             foreach (GameObject obj in GameData.LEVEL.LevelData.Borders.GameObjects)
             {
                 // At most intersections.Length (5) border hits are collected. Any hits past that
                 // are ignored for this frame.
-                if (obj.isAlive && this.intersectionsLen < this.intersections.Length && GlobalFunctions.FindIntersectionLineAABB(obj.Components.PhysicsComponent.BoundingBox, this.line1, ref vector2))
+                if (obj.isAlive && this.intersectionsLen < this.intersections.Length && GlobalFunctions.FindIntersectionLineAABB(obj.Components.PhysicsComponent.BoundingBox, this.line1, ref hitPoint))
                 {
-                    this.intersections[intersectionsLen++] = vector2;
+                    this.intersections[intersectionsLen++] = hitPoint;
                 }
             }
             if (this.intersectionsLen > 0)
             {
-                vector2 = GlobalFunctions.FindClosestPoint(this.position_, this.intersections, this.intersectionsLen);
+                hitPoint = GlobalFunctions.FindClosestPoint(this.position_, this.intersections, this.intersectionsLen);
             }
 
             segment1[0] = this.position_;
-            segment1[1] = vector2;
+            segment1[1] = hitPoint;
 
             if (this.phase_ == GameObjectPhase.p3)
             {
                 this.intersectionsLen = 0;
                 // The second beam uses the mirrored angle, 2π minus the first beam's rotation. The
                 // two beams therefore sweep in opposite directions, reflected across the x-axis.
-                Vector2 vector3 = this.position_ + Vector2.Transform(new Vector2(2000, 0), Matrix.CreateRotationZ(6.283185f - this.laserRotation_));
+                Vector2 mirroredRayEnd = this.position_ + Vector2.Transform(new Vector2(2000, 0), Matrix.CreateRotationZ(6.283185f - this.laserRotation_));
                 this.line2[0] = this.position_;
-                this.line2[1] = vector3;
-                vector2 = vector3;
+                this.line2[1] = mirroredRayEnd;
+                hitPoint = mirroredRayEnd;
                 foreach (GameObject obj in GameData.LEVEL.LevelData.Borders.GameObjects)
                 {
-                    if (obj.isAlive && this.intersectionsLen < this.intersections.Length && GlobalFunctions.FindIntersectionLineAABB(obj.Components.PhysicsComponent.BoundingBox, this.line2, ref vector2))
+                    if (obj.isAlive && this.intersectionsLen < this.intersections.Length && GlobalFunctions.FindIntersectionLineAABB(obj.Components.PhysicsComponent.BoundingBox, this.line2, ref hitPoint))
                     {
-                        this.intersections[intersectionsLen++] = vector2;
+                        this.intersections[intersectionsLen++] = hitPoint;
                     }
                 }
                 if (this.intersectionsLen > 0)
                 {
-                    vector2 = GlobalFunctions.FindClosestPoint(this.position_, this.intersections, this.intersectionsLen);                    
+                    hitPoint = GlobalFunctions.FindClosestPoint(this.position_, this.intersections, this.intersectionsLen);                    
                 }
 
                 segment2[0] = this.position_;
-                segment2[1] = vector2;
+                segment2[1] = hitPoint;
             }
 
 
@@ -682,7 +682,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.Mothership
                 {
                         // The hit test uses line1 cut short at the nearest border, so a player
                         // behind a border on that line is not killed.
-                        if (GlobalFunctions.FindIntersectionLineAABB(player.Components.PhysicsComponent.BoundingBox, this.line1, ref vector2) && !player.Indestructable)
+                        if (GlobalFunctions.FindIntersectionLineAABB(player.Components.PhysicsComponent.BoundingBox, this.line1, ref hitPoint) && !player.Indestructable)
                         {                            
                             player.Kill();
                         }
@@ -696,7 +696,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.Mothership
                 {
                         // In phase 3 each beam kills only players of its own colour: the first
                         // beam kills red players and the second kills blue ones.
-                        if (GlobalFunctions.FindIntersectionLineAABB(player.Components.PhysicsComponent.BoundingBox, this.line1, ref vector2) && !player.Indestructable && player.ObjectColor == ObjectColor.red)
+                        if (GlobalFunctions.FindIntersectionLineAABB(player.Components.PhysicsComponent.BoundingBox, this.line1, ref hitPoint) && !player.Indestructable && player.ObjectColor == ObjectColor.red)
                         {                            
                             player.Kill();
                         }
@@ -705,7 +705,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.Mothership
                 this.line2[1] = this.segment2[0];
                 foreach (Player_Object.Player player in GameData.LEVEL.LevelData.Players.GameObjects)
                 {
-                        if (GlobalFunctions.FindIntersectionLineAABB(player.Components.PhysicsComponent.BoundingBox, this.line2, ref vector2) && !player.Indestructable && player.ObjectColor == ObjectColor.blue)
+                        if (GlobalFunctions.FindIntersectionLineAABB(player.Components.PhysicsComponent.BoundingBox, this.line2, ref hitPoint) && !player.Indestructable && player.ObjectColor == ObjectColor.blue)
                         {                            
                             player.Kill();
                         }
@@ -732,11 +732,11 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.Mothership
         /// </summary>
         void ShootDischarge(int i)
         {
-            Vector2[] vector = new Vector2[2];
-            vector[0] = this.position_;
-            vector[1] = GameData.LEVEL.LevelData.Gates.GameObjects[i].Position;
+            Vector2[] segment = new Vector2[2];
+            segment[0] = this.position_;
+            segment[1] = GameData.LEVEL.LevelData.Gates.GameObjects[i].Position;
             discharge_[i].Enabled = true;
-            discharge_[i].Setup(vector);
+            discharge_[i].Setup(segment);
         }
 
         private void SetupLaser(int i)
