@@ -32,7 +32,7 @@ namespace ThirtySevenDaysToDie.Objects.Particles
             minRotationSpeed = -MathHelper.PiOver4 / 4000.0f;
             maxRotationSpeed = MathHelper.PiOver4 / 4000.0f;
             BlendState = BlendState.AlphaBlend;
-            delayMax_ = AdditiveDrawOrder;
+            delayMax_ = 0.1f;
         }
 
         /// <summary>

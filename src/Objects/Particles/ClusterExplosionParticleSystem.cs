@@ -18,8 +18,7 @@ namespace ThirtySevenDaysToDie.Objects.Particles
         protected override void InitializeConstants()
         {
             texture_ = ParticlesResource.getInstance.LoadPixel();
-            // The minimums for speed and scale reuse AdditiveDrawOrder as their value.
-            minInitialSpeed = AdditiveDrawOrder;
+            minInitialSpeed = 0.1f;
             maxInitialSpeed = 0.7f;
             //-------------
             minAcceleration = 0f;
@@ -28,7 +27,7 @@ namespace ThirtySevenDaysToDie.Objects.Particles
             minLifetime = 1 * 1000;
             maxLifetime = 2 * 1000;
             //-------------
-            minScale = AdditiveDrawOrder;
+            minScale = 0.1f;
             maxScale = 0.2f;
             //-------------
             minNumParticles = 5;

@@ -49,7 +49,7 @@ namespace ThirtySevenDaysToDie.Objects.Particles
 
 			// alpha blending
 			BlendState = BlendState.AlphaBlend;
-			delayMax_ = AdditiveDrawOrder;
+			delayMax_ = 0.1f;
 		}
 
 		/// <summary>

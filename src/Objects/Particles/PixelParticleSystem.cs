@@ -17,7 +17,7 @@ namespace ThirtySevenDaysToDie.Objects.Particles {
         protected override void InitializeConstants() {
             this.texture_ = ParticlesResource.getInstance.LoadPixel();
 
-            this.minInitialSpeed = AdditiveDrawOrder;
+            this.minInitialSpeed = 0.1f;
             this.maxInitialSpeed = 0.7f;
 
             this.minAcceleration = 0.0f;

@@ -34,7 +34,7 @@ namespace ThirtySevenDaysToDie.Objects.Particles {
             this.maxRotationSpeed = 0.00019634955f;
 
             this.BlendState = BlendState.AlphaBlend;
-            this.delayMax_ = AdditiveDrawOrder;
+            this.delayMax_ = 0.1f;
         }
         
         /// <summary>
