@@ -306,7 +306,6 @@ namespace ThirtySevenDaysToDie.Objects
 		/// </summary>
 		public virtual void Delete()
 		{
-			PhysicsComponent physics = components_.PhysicsComponent;
 			components_.Dispose();
 		}
 		

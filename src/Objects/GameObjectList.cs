@@ -121,23 +121,22 @@ namespace ThirtySevenDaysToDie.Objects
             
             foreach (T obj in gameObjects_)
             {
-                GameObject obj2 = (GameObject)obj;
-                if (obj2.isAlive)
+                if (obj.isAlive)
                 {
-                    GraphicsComponent graphics = obj2.Components.GraphicsComponent;
+                    GraphicsComponent graphics = obj.Components.GraphicsComponent;
                     if (graphics != null)
                     {
                         // Damaged objects are handed to the level for drawing later instead of
                         // being drawn here.
                         if (graphics.DrawState == DrawState.damaged)
-                            GameData.LEVEL.LevelData.AddToDamaged(obj2);
+                            GameData.LEVEL.LevelData.AddToDamaged(obj);
                         else if (graphics.DrawState == DrawState.damagedCustom)
-                            GameData.LEVEL.LevelData.AddToDamagedCustom(obj2);
+                            GameData.LEVEL.LevelData.AddToDamagedCustom(obj);
                         else
-                            obj2.Draw(batch);
+                            obj.Draw(batch);
                     }
                     else
-                        obj2.Draw(batch);
+                        obj.Draw(batch);
                 }
             }
         }
