@@ -143,7 +143,7 @@ namespace ThirtySevenDaysToDie.Menus
 
                 // The 40x40 B icon sits 60 pixels left of the label, centred on the label's
                 // height.
-                rButton_ = new Rectangle((int)(txt1Pos_.X - 60), (int)(txt1Pos_.Y + txt1Size_.Y/2 - 20), (int)40, (int)40);
+                rButton_ = new Rectangle((int)(txt1Pos_.X - 60), (int)(txt1Pos_.Y + txt1Size_.Y/2 - 20), 40, 40);
 
                 pixel_ = Resources.ParticlesResource.getInstance.LoadPixel();
             }

@@ -253,7 +253,7 @@ namespace ThirtySevenDaysToDie.Menus
             {
                 batch.Begin();
 
-                batch.Draw(pixel_, rPanel_, new Color(0, 0, 0, (float)0.8));
+                batch.Draw(pixel_, rPanel_, new Color(0, 0, 0, 0.8f));
                 batch.Draw(image_, rImage_, Color.White);
 
                 batch.Draw(UIData.B_BUTTON, rButton_, Color.White);

@@ -326,7 +326,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.TankBoss
                 }
                 else
                 {
-                    expCtr_ += (int)time.ElapsedGameTime.Milliseconds;
+                    expCtr_ += time.ElapsedGameTime.Milliseconds;
                 }
             }
 
@@ -397,7 +397,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.TankBoss
                         {
                             if (this.bombCd_ < this.BOMBCD)
                             {
-                                this.bombCd_ += (int)time.ElapsedGameTime.Milliseconds;
+                                this.bombCd_ += time.ElapsedGameTime.Milliseconds;
                             }
                             else
                             {
@@ -413,7 +413,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.TankBoss
                         {
                             if (this.bombCd_ < this.BOMPLANTBCD)
                             {
-                                this.bombCd_ += (int)time.ElapsedGameTime.Milliseconds;
+                                this.bombCd_ += time.ElapsedGameTime.Milliseconds;
                                 if (this.phase_ == GameObjectPhase.p2)
                                 {
                                         // The boss is jittered in place while it winds up.
@@ -518,7 +518,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.TankBoss
                             // restored.
                             if (this.bombCd_ < this.CHARGECD)
                             {
-                                this.bombCd_ += (int)time.ElapsedGameTime.Milliseconds;
+                                this.bombCd_ += time.ElapsedGameTime.Milliseconds;
                             }
                             else
                             {

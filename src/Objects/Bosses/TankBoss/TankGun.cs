@@ -123,7 +123,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.TankBoss
                     {
                         if (this.tmrAction_ < this.COOLDOWN)
                         {
-                            this.tmrAction_ += (int)time.ElapsedGameTime.Milliseconds;
+                            this.tmrAction_ += time.ElapsedGameTime.Milliseconds;
                         }
                         else
                         {
@@ -138,7 +138,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.TankBoss
                     {
                         if (this.tmrAction_ < this.FIRETIME)
                         {
-                            this.tmrAction_ += (int)time.ElapsedGameTime.Milliseconds;
+                            this.tmrAction_ += time.ElapsedGameTime.Milliseconds;
                         }
                         else
                         {
@@ -149,7 +149,7 @@ namespace ThirtySevenDaysToDie.Objects.Bosses.TankBoss
                         // a last shot can still fire then.
                         if (this.tmrFire_ < this.SHOOTDELAY)
                         {
-                            this.tmrFire_ += (int)time.ElapsedGameTime.Milliseconds;
+                            this.tmrFire_ += time.ElapsedGameTime.Milliseconds;
                         }
                         else
                         {
