@@ -19,7 +19,7 @@ using MessageBox = ThirtySevenDaysToDie.Menus.MessageBox;
 namespace ThirtySevenDaysToDie.Tests
 {
     /// <summary>
-    /// Job 13 through the real game started by GameDriver: each boss level is loaded as the game
+    /// Through the real game started by GameDriver: each boss level is loaded as the game
     /// loads a level named on the command line (GlobalData.ToLoad), the boss is fought through its
     /// phases by hits as a player's bullet deals them, and the level is won. Then the phase rules
     /// the bosses rest on.

@@ -102,7 +102,7 @@ namespace ThirtySevenDaysToDie.Tests
             Tap(Keys.Escape);
         }
 
-        // Job 2: 1 Player, New Campaign, Easy; start comic, loading screen with its wiki entry,
+        // 1 Player, New Campaign, Easy; start comic, loading screen with its wiki entry,
         // the first level played to its goal, the win screen and the next level.
         [Fact]
         public void OnePlayerCampaignPlaysTheFirstLevelToItsGoalAndGoesOnToTheNext()
@@ -158,7 +158,7 @@ namespace ThirtySevenDaysToDie.Tests
             Assert.Equal(GlobalData.PlayerManager.PlayerData.Lives[0], P1.Lives);
         }
 
-        // Job 2 (the end) and job 12 (a comic after a level): the campaign's last level, once won,
+        // The campaign's end and a comic after a level: the campaign's last level, once won,
         // plays its end comic and hands back to the credits and the unlock message.
         [Fact]
         public void WinningTheLastLevelPlaysItsEndComicThenTheCreditsAndTheUnlockMessage()
@@ -197,7 +197,7 @@ namespace ThirtySevenDaysToDie.Tests
             }
         }
 
-        // Job 6: Start in play opens the pause menu; Resume, How to Play and Main Menu.
+        // Start in play opens the pause menu; Resume, How to Play and Main Menu.
         [Fact]
         public void StartInPlayOpensThePauseMenuAndItsOptionsDoWhatTheySay()
         {
@@ -241,7 +241,7 @@ namespace ThirtySevenDaysToDie.Tests
             Assert.True(Until(() => GlobalData.GlobalState == GlobalState.Menu && ActiveMenu.Name == "Lose", 300));
         }
 
-        // Job 7: lives run out, the lose menu: Play Again, then Main Menu.
+        // Lives run out, the lose menu: Play Again, then Main Menu.
         [Fact]
         public void WhenTheLivesRunOutTheLoseMenuPlaysAgainOrGoesToTheMainMenu()
         {
@@ -259,7 +259,7 @@ namespace ThirtySevenDaysToDie.Tests
             Assert.Equal("Main", ActiveMenu.Name);
         }
 
-        // Job 12: the comics menu plays the chosen scene through and returns to the menu.
+        // The comics menu plays the chosen scene through and returns to the menu.
         [Fact]
         public void TheComicsMenuPlaysTheChosenSceneThroughAndReturns()
         {
@@ -273,7 +273,7 @@ namespace ThirtySevenDaysToDie.Tests
             Assert.Equal("Comics", ActiveMenu.Name);
         }
 
-        // Job 14: a level's dialog shows and holds the level, A goes through it; the level's clock goal,
+        // A level's dialog shows and holds the level, A goes through it; the level's clock goal,
         // run out, loses the level with its message.
         [Fact]
         public void ALevelsDialogHoldsTheLevelUntilReadAndItsFailedGoalLosesTheLevel()
@@ -302,7 +302,7 @@ namespace ThirtySevenDaysToDie.Tests
             Assert.True(Until(() => LevelState == LevelState.GameOver, 300));
         }
 
-        // Job 15: the level list (the files of Common_Content/Levels) and a level name given at
+        // The level list (the files of Common_Content/Levels) and a level name given at
         // start each load that level.
         [Fact]
         public void ALevelChosenFromTheListOrNamedAtStartLoadsStraightAway()

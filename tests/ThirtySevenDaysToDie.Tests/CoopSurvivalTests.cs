@@ -16,7 +16,7 @@ using MessageBox = ThirtySevenDaysToDie.Menus.MessageBox;
 namespace ThirtySevenDaysToDie.Tests
 {
     /// <summary>
-    /// Jobs 3 and 4 through the real game started by GameDriver: the two-player campaign with pad
+    /// Through the real game started by GameDriver: the two-player campaign with pad
     /// two (N = A, J/L = stick left/right), and the survival arenas; then the rules they rest on.
     /// </summary>
     public class CoopSurvivalTests : IDisposable
@@ -145,7 +145,7 @@ namespace ThirtySevenDaysToDie.Tests
         }
 
         /// <summary>
-        /// Job 3: Main Menu, 2 Players; player one's A signs in, pad two's A takes the controller
+        /// Main Menu, 2 Players; player one's A signs in, pad two's A takes the controller
         /// box and signs player two in; New Campaign, Normal, Easy; both press A on the loading
         /// screen and play under the shared camera on the dummy between them, each with his own
         /// lives, score and stick. When both lose their last life the co-op name goes into the
@@ -266,7 +266,7 @@ namespace ThirtySevenDaysToDie.Tests
         }
 
         /// <summary>
-        /// Job 4: 1 Player, Survival stays closed in the trial; with the trial off (this test's
+        /// 1 Player, Survival stays closed in the trial; with the trial off (this test's
         /// own switch) Arena #1 and Arena #2 each load their arena level and run.
         /// </summary>
         [Fact]

@@ -8,7 +8,7 @@ namespace ThirtySevenDaysToDie.Tests
     public class CrashTests
     {
         /// <summary>
-        /// Job 17: the game runs as its own process (Program.Main; one Game per process) from a copy
+        /// The game runs as its own process (Program.Main; one Game per process) from a copy
         /// of its output that lacks the intro's logo, so the content load throws as the game starts
         /// and the exception escapes Run. Program's crash window then shows at its 853x480 size,
         /// Back on pad one (the ` key, pressed with xdotool) closes it and the process ends cleanly.

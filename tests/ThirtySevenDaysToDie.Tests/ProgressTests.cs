@@ -20,7 +20,7 @@ using MessageBox = ThirtySevenDaysToDie.Menus.MessageBox;
 namespace ThirtySevenDaysToDie.Tests
 {
     /// <summary>
-    /// Jobs 5, 8, 9, 10, 11 and 16 through the real game started by GameDriver, played with pad
+    /// Through the real game started by GameDriver, played with pad
     /// one's keys (d-pad 1/2/3/4, A = Space, B = Escape), then the rules they rest on. Saves go to
     /// a fresh storage folder (XNA_STORAGE_ROOT), chosen the way Options, Select Storage chooses
     /// one. Saving, loading, high scores and unlocking are tried with the trial switched off by

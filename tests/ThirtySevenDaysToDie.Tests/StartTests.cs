@@ -30,7 +30,7 @@ namespace ThirtySevenDaysToDie.Tests
     public class StartTests
     {
         /// <summary>
-        /// Job 1: the window opens at 1280x720 on the intro, A on pad one (Space) binds player one
+        /// The window opens at 1280x720 on the intro, A on pad one (Space) binds player one
         /// and leaves it, the loading screen loads the menu content, the sign-in prompt (no profile
         /// is signed in) is answered with B (play as guest) and the main menu shows.
         /// </summary>
@@ -58,7 +58,7 @@ namespace ThirtySevenDaysToDie.Tests
         }
 
         /// <summary>
-        /// Job 1 as the README starts it: `dotnet run --project src` runs the game in the folder
+        /// The start as the README gives it: `dotnet run --project src` runs the game in the folder
         /// its build file names, which must be the output folder that holds the game and the
         /// Common_Content it reads with relative paths.
         /// </summary>
