@@ -167,8 +167,6 @@ namespace ThirtySevenDaysToDie.Objects
             // Builds a new list over the same objects, with the same slots queued as free and
             // without death-event forwarding.
             GameObjectList<GameObject> n = new GameObjectList<GameObject>(g.MAX_OBJECTS);
-            n.gameObjects_ = new GameObject[g.MAX_OBJECTS];
-            n.freeObjects_ = new Queue<GameObject>(g.MAX_OBJECTS);
 
             for (int i = 0; i < g.MAX_OBJECTS; i++)
             {
