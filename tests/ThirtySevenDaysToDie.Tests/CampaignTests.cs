@@ -35,9 +35,6 @@ namespace ThirtySevenDaysToDie.Tests
         static Player P1 { get { return Level.Players.GameObjects[0]; } }
         static LevelState LevelState { get { return GlobalData.GameManager.LevelState; } }
         static Menu ActiveMenu { get { return GlobalData.MenuManager.ActiveMenu; } }
-        static void Step(int frames) { GameDriver.Frames(frames); }
-        static bool Until(Func<bool> condition, int maxFrames) { return GameDriver.FramesUntil(condition, maxFrames); }
-        static void Tap(Keys key) { GameDriver.Press(key); }
 
         /// <summary>
         /// The main menu, from the intro (the sign-in prompt answered as a guest) or from whatever
@@ -59,7 +56,7 @@ namespace ThirtySevenDaysToDie.Tests
         /// </summary>
         static void Choose(string label)
         {
-            Assert.True(Until(() => { if (MessageBox.IsVisible) Tap(Keys.Escape); return !MessageBox.IsVisible; }, 300));
+            Assert.True(GameDriver.FramesUntil(() => { if (MessageBox.IsVisible) GameDriver.Press(Keys.Escape); return !MessageBox.IsVisible; }, 300));
             GameDriver.Choose(label);
         }
 
@@ -69,11 +66,11 @@ namespace ThirtySevenDaysToDie.Tests
         /// </summary>
         static void PlayLoadedLevel()
         {
-            Assert.True(Until(() => GlobalData.GlobalState == GlobalState.Loading && !GameData.IsLoading, 900));
-            Assert.True(Until(() => { Tap(Keys.Space); return GlobalData.GlobalState == GlobalState.Game; }, 300));
-            Assert.True(Until(() => DialogManager.IsVisible, 300));
-            Tap(Keys.Escape);
-            Assert.True(Until(() => LevelState == LevelState.Running, 300));
+            Assert.True(GameDriver.FramesUntil(() => GlobalData.GlobalState == GlobalState.Loading && !GameData.IsLoading, 900));
+            Assert.True(GameDriver.FramesUntil(() => { GameDriver.Press(Keys.Space); return GlobalData.GlobalState == GlobalState.Game; }, 300));
+            Assert.True(GameDriver.FramesUntil(() => DialogManager.IsVisible, 300));
+            GameDriver.Press(Keys.Escape);
+            Assert.True(GameDriver.FramesUntil(() => LevelState == LevelState.Running, 300));
         }
 
         /// <summary>
@@ -83,7 +80,7 @@ namespace ThirtySevenDaysToDie.Tests
         static bool WhileAlive(Action action, Func<bool> done)
         {
             for (int i = 0; i < 20 && !done(); i++)
-                if (Until(() => P1.isAlive && !(bool)Field(P1, typeof(Player), "dying_"), 100))
+                if (GameDriver.FramesUntil(() => P1.isAlive && !(bool)Field(P1, typeof(Player), "dying_"), 100))
                     action();
             return done();
         }
@@ -97,9 +94,9 @@ namespace ThirtySevenDaysToDie.Tests
         static void SkipComic()
         {
             // A checkpoint's save may first ask about the trial: "Ok".
-            Assert.True(Until(() => { if (MessageBox.IsVisible) Tap(Keys.Space); return GlobalData.GlobalState == GlobalState.Slideshow; }, 600));
-            Tap(Keys.Escape);
-            Tap(Keys.Escape);
+            Assert.True(GameDriver.FramesUntil(() => { if (MessageBox.IsVisible) GameDriver.Press(Keys.Space); return GlobalData.GlobalState == GlobalState.Slideshow; }, 600));
+            GameDriver.Press(Keys.Escape);
+            GameDriver.Press(Keys.Escape);
         }
 
         // 1 Player, New Campaign, Easy; start comic, loading screen with its wiki entry,
@@ -113,7 +110,7 @@ namespace ThirtySevenDaysToDie.Tests
             Assert.Equal("Difficulty", ActiveMenu.Name);
             Choose("Easy");
             SkipComic();
-            Assert.True(Until(() => GlobalData.GlobalState == GlobalState.Loading, 300));
+            Assert.True(GameDriver.FramesUntil(() => GlobalData.GlobalState == GlobalState.Loading, 300));
             Assert.Equal("Arena 1", UIData.LEVELNAME);
             Assert.NotNull(Field(Field(null, typeof(LoadingScreen), "lssc_"), typeof(LSLevelLoadingStateContext), "wItem_"));
             PlayLoadedLevel();
@@ -124,18 +121,18 @@ namespace ThirtySevenDaysToDie.Tests
                 g.OnSpawn += (s, p, count) => spawned += count;
             // The player is shot at from the start: each action is tried while the ship is alive.
             Vector2 start = Vector2.Zero;
-            Assert.True(WhileAlive(() => { start = P1.Position; GameDriver.Hold(Keys.A); Step(4); }, () => P1.Position.X < start.X));
+            Assert.True(WhileAlive(() => { start = P1.Position; GameDriver.Hold(Keys.A); GameDriver.Frames(4); }, () => P1.Position.X < start.X));
             GameDriver.Release(Keys.A);
             ObjectColor color = ObjectColor.none;
-            Assert.True(WhileAlive(() => { color = P1.ObjectColor; Tap(Keys.Q); }, () => P1.ObjectColor != color));
+            Assert.True(WhileAlive(() => { color = P1.ObjectColor; GameDriver.Press(Keys.Q); }, () => P1.ObjectColor != color));
             int bombs = 0;
-            Assert.True(WhileAlive(() => { bombs = P1.Bombs; Tap(Keys.E); }, () => P1.Bombs == bombs - 1));
-            Assert.True(WhileAlive(() => Tap(Keys.E), () => Level.BOMBEXPLODES == 1));
+            Assert.True(WhileAlive(() => { bombs = P1.Bombs; GameDriver.Press(Keys.E); }, () => P1.Bombs == bombs - 1));
+            Assert.True(WhileAlive(() => GameDriver.Press(Keys.E), () => Level.BOMBEXPLODES == 1));
 
             // Shoot around until the goal (twelve kills) is met.
             Keys[] aim = { Keys.Up, Keys.Right, Keys.Down, Keys.Left };
             int frame = 0;
-            Assert.True(Until(() =>
+            Assert.True(GameDriver.FramesUntil(() =>
             {
                 foreach (Keys k in aim)
                     GameDriver.Release(k);
@@ -150,10 +147,10 @@ namespace ThirtySevenDaysToDie.Tests
             Assert.Equal(P1.Lives, GlobalData.PlayerManager.PlayerData.Lives[0]);
 
             // The win screen: A once the statistics have counted up, then the next level's comic.
-            Assert.True(Until(() => LevelStatistics.Finished, 600));
-            Tap(Keys.Space);
+            Assert.True(GameDriver.FramesUntil(() => LevelStatistics.Finished, 600));
+            GameDriver.Press(Keys.Space);
             SkipComic();
-            Assert.True(Until(() => GlobalData.GlobalState == GlobalState.Loading && !GameData.IsLoading, 900));
+            Assert.True(GameDriver.FramesUntil(() => GlobalData.GlobalState == GlobalState.Loading && !GameData.IsLoading, 900));
             Assert.Equal("Arena_2_tankBoss", GlobalData.GameManager.LevelName);
             Assert.Equal(GlobalData.PlayerManager.PlayerData.Lives[0], P1.Lives);
         }
@@ -179,15 +176,15 @@ namespace ThirtySevenDaysToDie.Tests
             {
                 // As if twelve had been shot down: the level's goal is met.
                 Level.KILLS = 12;
-                Assert.True(Until(() => LevelState == LevelState.Win && LevelStatistics.Finished, 600));
-                Tap(Keys.Space);
-                Assert.True(Until(() => GlobalData.GlobalState == GlobalState.Slideshow, 600));
+                Assert.True(GameDriver.FramesUntil(() => LevelState == LevelState.Win && LevelStatistics.Finished, 600));
+                GameDriver.Press(Keys.Space);
+                Assert.True(GameDriver.FramesUntil(() => GlobalData.GlobalState == GlobalState.Slideshow, 600));
                 Assert.Equal("scene5", ((ComicPlayer)Field(null, typeof(AnimComicsPlayer), "comic_")).ComicName);
-                Assert.True(Until(() => GlobalData.GlobalState == GlobalState.Menu, 900));
+                Assert.True(GameDriver.FramesUntil(() => GlobalData.GlobalState == GlobalState.Menu, 900));
                 Assert.Equal("Credits", ActiveMenu.Name);
                 Assert.True(MessageBox.IsVisible);
                 Assert.StartsWith("Congratulations! You unlocked the", (string)Field(null, typeof(MessageBox), "text_"));
-                Assert.True(Until(() => { Tap(Keys.Space); return !MessageBox.IsVisible; }, 100));
+                Assert.True(GameDriver.FramesUntil(() => { GameDriver.Press(Keys.Space); return !MessageBox.IsVisible; }, 100));
                 Choose("Thanks for playing!");
                 Assert.Equal("Main", ActiveMenu.Name);
             }
@@ -204,26 +201,26 @@ namespace ThirtySevenDaysToDie.Tests
             AtMainMenu();
             LoadLevelByName("Arena_1");
             PlayLoadedLevel();
-            Tap(Keys.Tab);
+            GameDriver.Press(Keys.Tab);
             Assert.Equal(GlobalState.Menu, GlobalData.GlobalState);
             Assert.Equal("Pause", ActiveMenu.Name);
             int time = Level.LevelTime;
-            Step(10);
+            GameDriver.Frames(10);
             Assert.Equal(time, Level.LevelTime);
             Choose("Resume");
-            Assert.True(Until(() => Level.LevelTime > time, 60));
+            Assert.True(GameDriver.FramesUntil(() => Level.LevelTime > time, 60));
             Assert.Equal(GlobalState.Game, GlobalData.GlobalState);
 
-            Tap(Keys.Tab);
+            GameDriver.Press(Keys.Tab);
             Choose("How to Play");
             Assert.NotNull(Field(ActiveMenu, typeof(PauseMenu), "hD_"));
-            Tap(Keys.Escape);
+            GameDriver.Press(Keys.Escape);
             Assert.Null(Field(ActiveMenu, typeof(PauseMenu), "hD_"));
             Assert.Equal(GlobalState.Menu, GlobalData.GlobalState);
-            Tap(Keys.Escape);
+            GameDriver.Press(Keys.Escape);
             Assert.Equal(GlobalState.Game, GlobalData.GlobalState);
 
-            Tap(Keys.Tab);
+            GameDriver.Press(Keys.Tab);
             Choose("Main Menu");
             Assert.Equal("Main", ActiveMenu.Name);
             Assert.Equal(GlobalState.Menu, GlobalData.GlobalState);
@@ -236,9 +233,9 @@ namespace ThirtySevenDaysToDie.Tests
         static void LoseTheLastLife()
         {
             P1.Lives = 1;
-            Assert.True(Until(() => { if (MessageBox.IsVisible) Tap(Keys.Space); return LevelState == LevelState.GameOver; }, 900));
-            Tap(Keys.Space);
-            Assert.True(Until(() => GlobalData.GlobalState == GlobalState.Menu && ActiveMenu.Name == "Lose", 300));
+            Assert.True(GameDriver.FramesUntil(() => { if (MessageBox.IsVisible) GameDriver.Press(Keys.Space); return LevelState == LevelState.GameOver; }, 900));
+            GameDriver.Press(Keys.Space);
+            Assert.True(GameDriver.FramesUntil(() => GlobalData.GlobalState == GlobalState.Menu && ActiveMenu.Name == "Lose", 300));
         }
 
         // Lives run out, the lose menu: Play Again, then Main Menu.
@@ -250,7 +247,7 @@ namespace ThirtySevenDaysToDie.Tests
             PlayLoadedLevel();
             LoseTheLastLife();
             Choose("Play Again");
-            Assert.True(Until(() => GlobalData.GlobalState == GlobalState.Loading && !GameData.IsLoading, 900));
+            Assert.True(GameDriver.FramesUntil(() => GlobalData.GlobalState == GlobalState.Loading && !GameData.IsLoading, 900));
             Assert.Equal("Arena_1", GlobalData.GameManager.LevelName);
             Assert.Equal(15, P1.Lives);
             PlayLoadedLevel();
@@ -267,9 +264,9 @@ namespace ThirtySevenDaysToDie.Tests
             Choose("Comics");
             Assert.Equal("Comics", ActiveMenu.Name);
             Choose("Scene 3");
-            Assert.True(Until(() => GlobalData.GlobalState == GlobalState.Slideshow, 600));
+            Assert.True(GameDriver.FramesUntil(() => GlobalData.GlobalState == GlobalState.Slideshow, 600));
             Assert.Equal("scene3", ((ComicPlayer)Field(null, typeof(AnimComicsPlayer), "comic_")).ComicName);
-            Assert.True(Until(() => GlobalData.GlobalState == GlobalState.Menu, 900));
+            Assert.True(GameDriver.FramesUntil(() => GlobalData.GlobalState == GlobalState.Menu, 900));
             Assert.Equal("Comics", ActiveMenu.Name);
         }
 
@@ -280,26 +277,26 @@ namespace ThirtySevenDaysToDie.Tests
         {
             AtMainMenu();
             LoadLevelByName("Arena_1");
-            Assert.True(Until(() => GlobalData.GlobalState == GlobalState.Loading && !GameData.IsLoading, 900));
-            Assert.True(Until(() => { Tap(Keys.Space); return GlobalData.GlobalState == GlobalState.Game; }, 300));
-            Assert.True(Until(() => DialogManager.IsVisible, 300));
+            Assert.True(GameDriver.FramesUntil(() => GlobalData.GlobalState == GlobalState.Loading && !GameData.IsLoading, 900));
+            Assert.True(GameDriver.FramesUntil(() => { GameDriver.Press(Keys.Space); return GlobalData.GlobalState == GlobalState.Game; }, 300));
+            Assert.True(GameDriver.FramesUntil(() => DialogManager.IsVisible, 300));
             Assert.Equal(LevelState.Pause, LevelState);
             int time = Level.LevelTime;
-            Step(10);
+            GameDriver.Frames(10);
             Assert.True(DialogManager.IsVisible);
             Assert.Equal(time, Level.LevelTime);
             // A (Next) goes through its three speeches, then the dialog closes.
-            Tap(Keys.Space);
+            GameDriver.Press(Keys.Space);
             Assert.True(DialogManager.IsVisible);
-            Assert.True(Until(() => { Tap(Keys.Space); return !DialogManager.IsVisible; }, 300));
-            Assert.True(Until(() => LevelState == LevelState.Running, 300));
+            Assert.True(GameDriver.FramesUntil(() => { GameDriver.Press(Keys.Space); return !DialogManager.IsVisible; }, 300));
+            Assert.True(GameDriver.FramesUntil(() => LevelState == LevelState.Running, 300));
 
             // As if its five minutes had run down.
             var goals = (System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<string, ConditionNode>>)Field(Level.LevelGoal, typeof(LevelGoal), "conditions_");
             goals[0]["Clock"].Conditions[0].Counter = 1;
-            Assert.True(Until(() => LevelState != LevelState.Running && LevelState != LevelState.Pause, 300));
+            Assert.True(GameDriver.FramesUntil(() => LevelState != LevelState.Running && LevelState != LevelState.Pause, 300));
             Assert.Equal("The landing zone was overrun.", Field(null, typeof(UIManager), "message_"));
-            Assert.True(Until(() => LevelState == LevelState.GameOver, 300));
+            Assert.True(GameDriver.FramesUntil(() => LevelState == LevelState.GameOver, 300));
         }
 
         // The level list (the files of Common_Content/Levels) and a level name given at
@@ -323,7 +320,7 @@ namespace ThirtySevenDaysToDie.Tests
             Assert.Equal(Directory.GetFiles("Common_Content/Levels").Select(Path.GetFileNameWithoutExtension).OrderBy(n => n),
                 ActiveMenu.MenuOptions.Keys.Where(k => k != "Back").OrderBy(n => n));
             Choose("Arena_5");
-            Assert.True(Until(() => GlobalData.GlobalState == GlobalState.Loading && !GameData.IsLoading, 900));
+            Assert.True(GameDriver.FramesUntil(() => GlobalData.GlobalState == GlobalState.Loading && !GameData.IsLoading, 900));
             Assert.Equal("Arena_5", GlobalData.GameManager.LevelName);
 
             // Program.Main keeps the first argument in ToLoad; the sign-in that ends the start-up
@@ -332,7 +329,7 @@ namespace ThirtySevenDaysToDie.Tests
             typeof(PlayerManager).GetField("playerNames_", Hidden).SetValue(GlobalData.PlayerManager, new string[] { "Guest", "" });
             GlobalData.ToLoad = "Arena_1";
             GlobalData.PlayerManager.BeginInitialize(0, null);
-            Assert.True(Until(() => { if (MessageBox.IsVisible) Tap(Keys.Escape); return GlobalData.GlobalState == GlobalState.Loading && !GameData.IsLoading; }, 900));
+            Assert.True(GameDriver.FramesUntil(() => { if (MessageBox.IsVisible) GameDriver.Press(Keys.Escape); return GlobalData.GlobalState == GlobalState.Loading && !GameData.IsLoading; }, 900));
             Assert.Equal("Arena_1", GlobalData.GameManager.LevelName);
             Assert.Null(GlobalData.ToLoad);
         }
@@ -401,7 +398,7 @@ namespace ThirtySevenDaysToDie.Tests
         {
             AtMainMenu();
             LoadLevelByName("Arena_1");
-            Assert.True(Until(() => GlobalData.GlobalState == GlobalState.Loading && !GameData.IsLoading, 900));
+            Assert.True(GameDriver.FramesUntil(() => GlobalData.GlobalState == GlobalState.Loading && !GameData.IsLoading, 900));
             Eye eye = Level.Eyes.GameObjects.First(e => e.isAlive);
             P1.Multiplier = 3;
             int score = P1.Score;
