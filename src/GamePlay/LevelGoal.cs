@@ -125,8 +125,8 @@ namespace ThirtySevenDaysToDie.GamePlay
         private void UpdateCurrentOrder()
         {
             int newKills = 0;
-            // Kills made before this order began are credited to its counters, so totals reached
-            // earlier count toward the new goals.
+            // Kills made before this order began are added to its targets, so the new goals count
+            // only the kills made from now on.
             currentOrder_++;
 
             foreach (var cNode in conditions_[currentOrder_].Values)
@@ -151,19 +151,19 @@ namespace ThirtySevenDaysToDie.GamePlay
                                     newKills = GameData.LEVEL.LevelData.KILLS_ELITES;
                                     break;
                                 case "UFOs":
-                                    newKills = GameData.LEVEL.LevelData.KILLS_ELITES;
+                                    newKills = GameData.LEVEL.LevelData.KILLS_UFOS;
                                     break;
                                 case "Balls":
-                                    newKills = GameData.LEVEL.LevelData.KILLS_ELITES;
+                                    newKills = GameData.LEVEL.LevelData.KILLS_BALLS;
                                     break;
                                 case "Pinchers":
-                                    newKills = GameData.LEVEL.LevelData.KILLS_ELITES;
+                                    newKills = GameData.LEVEL.LevelData.KILLS_PINCHERS;
                                     break;
                                 case "Blades":
-                                    newKills = GameData.LEVEL.LevelData.KILLS_ELITES;
+                                    newKills = GameData.LEVEL.LevelData.KILLS_BLADES;
                                     break;
                                 case "Snakes":
-                                    newKills = GameData.LEVEL.LevelData.KILLS_ELITES;
+                                    newKills = GameData.LEVEL.LevelData.KILLS_SNAKES;
                                     break;
                             }
                             condition.Counter += newKills;

@@ -377,6 +377,20 @@ namespace ThirtySevenDaysToDie.Tests
                 run();
                 Assert.Equal("rescue", won);
 
+                // A later order's kill-type goal counts kills of its own type from its start.
+                won = null;
+                goal = new LevelGoal();
+                goal.OnWin += m => won = m;
+                goal.OnUpdate += m => { };
+                goal.AddCondition(new Condition(ConditionType.KillTypeSatisfied, "Main", 0) { Counter = 1, Argument = "Elites", Message = "elites" }, 0);
+                goal.AddCondition(new Condition(ConditionType.KillTypeSatisfied, "Main", 1) { Counter = 1, Argument = "UFOs", Message = "ufos" }, 1);
+                run();
+                GameData.LEVEL.LevelData.KILLS_ELITES = 1;
+                run();
+                GameData.LEVEL.LevelData.KILLS_UFOS = 1;
+                run();
+                Assert.Equal("ufos", won);
+
                 goal = new LevelGoal();
                 goal.OnLose += m => lost = m;
                 goal.OnUpdate += m => { };
